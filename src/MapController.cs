@@ -7,6 +7,7 @@ public class MapController : MonoBehaviour
 {
 	private static MapController _s_instance = null;
 	public static MapController Instance { get { return _s_instance; } }
+	public const int BY_TAP = 0, BY_WALK = 1, BY_TIMEOUT = 2, BY_ENCOUNTER = 3, BY_ENCOUNTER_GO = 4; // step counter panel codes
 
 	public int AvailableSteps { get { return _pedometer.StepCounter; } }
 	public bool IsPlayerWalking { get { return (_moving || _onBoosterAnim); } }

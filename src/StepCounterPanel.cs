@@ -273,6 +273,8 @@ public class StepCounterPanel : MonoBehaviour
 			_subMessageText.text = (subMessage != null) ? subMessage : string.Empty;
 		}
 		if (blink && !_blinkStepsMessage) {
+			_blinkStepsMessage = true;
+			StartCoroutine (BlinkStepsMessage ());
 		} else if (_blinkStepsMessage && !blink) {
 			_stepsMessageText.gameObject.SetActive (true);
 			StopAllCoroutines ();
@@ -674,6 +676,8 @@ public class StepCounterPanel : MonoBehaviour
 
 	public void OnBuyBoosterPressed ()
 	{
+		_boosterShop.SetActive (true);
+		GUIController.Instance.SetNotesAndProfileButtonsEnabled (false);
 	}
 
 	public void OnHiddenStepButtonPressed ()

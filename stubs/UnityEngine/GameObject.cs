@@ -1,0 +1,188 @@
+// Stand-in for Unity's engine: GameObject (components, activation, messages, Find).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> _comps = new List<Component>();
+		internal Transform _tr;
+		internal bool _active = true;
+		internal bool _asset;
+		internal bool _ddol;
+		public int layer;
+		public string tag = "Untagged";
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name, params Type[] components)
+		{
+			this.name = name;
+			_asset = Host._prefabBuild > 0;
+			_tr = new Transform();
+			_tr._go = this;
+			_comps.Add(_tr);
+			Host.Register(this);
+			foreach (Type t in components) AddComponent(t);
+		}
+
+		public Transform transform => _tr;
+		public GameObject gameObject => this;
+		public bool activeSelf => _active;
+		public bool activeInHierarchy
+		{
+			get
+			{
+				for (Transform t = _tr; t != null; t = t._parent) if (!t._go._active || t._go._destroyed) return false;
+				return true;
+			}
+		}
+		public bool isStatic { get; set; }
+
+		public void SetActive(bool value)
+		{
+			if (_active == value) return;
+			_active = value;
+			Host.SyncTree(this);
+		}
+
+		public bool CompareTag(string t) { return tag == t; }
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(Type type)
+		{
+			if (type == typeof(RectTransform) && !(_tr is RectTransform))
+			{
+				var rt = new RectTransform();
+				rt._go = this;
+				rt.CopyFrom(_tr);
+				_tr.ReplaceWith(rt);
+				_comps[0] = rt;
+				_tr._destroyed = true;
+				_tr = rt;
+				return rt;
+			}
+			if (typeof(Transform).IsAssignableFrom(type)) return _tr;
+			foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				var rc = (RequireComponent)a;
+				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+					if (req != null && GetComponent(req) == null) AddComponent(req);
+			}
+			Component c = AddRaw(type);
+			Host.SyncComponent(c);
+			return c;
+		}
+
+		internal Component AddRaw(Type type)
+		{
+			if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) throw new ArgumentException("AddComponent: " + type + " is not a component type");
+			var c = (Component)Activator.CreateInstance(type, true);
+			c._go = this;
+			_comps.Add(c);
+			// As Unity's serializer does: serialized fields of [Serializable] classes, arrays and lists are never null.
+			for (Type t = type; t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+				foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.GetValue(c) != null || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || typeof(Object).IsAssignableFrom(ft)) continue;
+					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsClass && ft != typeof(string) && (ft.IsDefined(typeof(SerializableAttribute), false) || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && ft.GetConstructor(Type.EmptyTypes) != null)
+						f.SetValue(c, Activator.CreateInstance(ft));
+				}
+			return c;
+		}
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in _comps) if (!c._destroyed && type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in _comps) if (!c._destroyed && c.GetType().Name == type) return c;
+			return null;
+		}
+		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+		public Component[] GetComponents(Type type) { var l = new List<Component>(); Collect(type, l, false, false); return l.ToArray(); }
+		public T[] GetComponents<T>() { var l = new List<T>(); Collect(l, false, false); return l.ToArray(); }
+		public void GetComponents<T>(List<T> results) { results.Clear(); Collect(results, false, false); }
+
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
+		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+		public Component GetComponentInChildren(Type type, bool includeInactive)
+		{
+			var l = new List<Component>();
+			Collect(type, l, true, includeInactive);
+			return l.Count > 0 ? l[0] : null;
+		}
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, true, includeInactive); return l.ToArray(); }
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); Collect(results, true, includeInactive); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { var l = new List<Component>(); Collect(type, l, true, includeInactive); return l.ToArray(); }
+
+		public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
+		public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
+		public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
+		public Component GetComponentInParent(Type type, bool includeInactive)
+		{
+			for (Transform t = _tr; t != null; t = t._parent)
+				if (includeInactive || t._go.activeInHierarchy)
+				{
+					Component c = t._go.GetComponent(type);
+					if (c != null) return c;
+				}
+			return null;
+		}
+		public T[] GetComponentsInParent<T>(bool includeInactive = false)
+		{
+			var l = new List<T>();
+			for (Transform t = _tr; t != null; t = t._parent)
+				if (includeInactive || t._go.activeInHierarchy) t._go.Collect(l, false, true);
+			return l.ToArray();
+		}
+
+		void Collect<T>(List<T> into, bool deep, bool includeInactive)
+		{
+			var l = new List<Component>();
+			Collect(typeof(T), l, deep, includeInactive);
+			foreach (Component c in l) into.Add((T)(object)c);
+		}
+		void Collect(Type type, List<Component> into, bool deep, bool includeInactive)
+		{
+			if (deep && !includeInactive && !activeInHierarchy) return;
+			foreach (Component c in _comps) if (!c._destroyed && type.IsInstanceOfType(c)) into.Add(c);
+			if (!deep) return;
+			foreach (Transform ch in _tr._children) if (!ch._go._destroyed) ch._go.Collect(type, into, true, includeInactive);
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			bool found = false;
+			if (activeInHierarchy || _asset)
+				foreach (Component c in _comps.ToArray()) if (!c._destroyed) found |= Host.Message(c, methodName, value);
+			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+			foreach (Transform ch in _tr._children.ToArray()) ch._go.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+		}
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+
+		public static GameObject Find(string name) { return Host.Find(name); }
+		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			foreach (GameObject g in Host._objects) if (!g._destroyed && g.tag == tag && g.activeInHierarchy) return g;
+			return null;
+		}
+	}
+}

@@ -1,0 +1,105 @@
+// Stand-in for Unity's UI graphics (UnityEngine.UI): Graphic, MaskableGraphic, Text, Image, RawImage; plus the TextAnchor and FontStyle enums (UnityEngine).
+using System;
+using System.Text.RegularExpressions;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+}
+
+namespace UnityEngine.UI
+{
+	[RequireComponent(typeof(RectTransform))]
+	public abstract class Graphic : UIBehaviour
+	{
+		[SerializeField] protected Color m_Color = Color.white;
+		public bool raycastTarget = true;
+		public virtual Color color { get { return m_Color; } set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
+		public RectTransform rectTransform { get { return transform as RectTransform ?? GetComponent<RectTransform>(); } }
+		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+		public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
+		public virtual void SetLayoutDirty() { }
+		public virtual void SetVerticesDirty() { }
+		public virtual void SetMaterialDirty() { }
+	}
+
+	public abstract class MaskableGraphic : Graphic
+	{
+		public bool maskable = true;
+	}
+
+	public class Text : MaskableGraphic
+	{
+		static readonly Regex s_Tags = new Regex("</?(b|i|size|color|material|quad)(=[^>]*)?>");
+		[SerializeField] protected string m_Text = "";
+		public int fontSize = 14;
+		public FontStyle fontStyle = FontStyle.Normal;
+		public TextAnchor alignment = TextAnchor.UpperLeft;
+		public bool supportRichText = true;
+		public bool resizeTextForBestFit;
+		public float lineSpacing = 1;
+
+		public virtual string text
+		{
+			get { return m_Text; }
+			set { value = value ?? ""; if (m_Text == value) return; m_Text = value; SetVerticesDirty(); SetLayoutDirty(); }
+		}
+
+		// Layout size from the text: each character is half the font size wide, each line one font size high.
+		float CharWidth { get { return fontSize * (fontStyle == FontStyle.Bold || fontStyle == FontStyle.BoldAndItalic ? 0.55f : 0.5f); } }
+		string[] Lines { get { return (supportRichText ? s_Tags.Replace(m_Text ?? "", "") : m_Text ?? "").Split('\n'); } }
+
+		public virtual float preferredWidth
+		{
+			get { float w = 0; foreach (string l in Lines) w = Math.Max(w, l.Length * CharWidth); return w; }
+		}
+
+		public virtual float preferredHeight
+		{
+			get
+			{
+				if (string.IsNullOrEmpty(m_Text)) return 0;
+				RectTransform rt = rectTransform;
+				float width = rt != null ? rt.rect.width : 0;
+				int lines = 0;
+				foreach (string l in Lines) lines += width > 0 ? Math.Max(1, (int)Math.Ceiling(l.Length * CharWidth / width)) : 1;
+				return lines * fontSize * lineSpacing;
+			}
+		}
+	}
+
+	public class Image : MaskableGraphic
+	{
+		public enum Type { Simple, Sliced, Tiled, Filled }
+		[SerializeField] Sprite m_Sprite;
+		Sprite m_OverrideSprite;
+		[SerializeField] float m_FillAmount = 1;
+		public Type type = Type.Simple;
+		public bool preserveAspect;
+
+		public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); } }
+		public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; SetAllDirty(); } }
+		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
+
+		public void SetNativeSize()
+		{
+			Sprite s = overrideSprite;
+			if (s != null) rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height);
+		}
+	}
+
+	public class RawImage : MaskableGraphic
+	{
+		[SerializeField] Texture m_Texture;
+		[SerializeField] Rect m_UVRect = new Rect(0, 0, 1, 1);
+		public Texture texture { get { return m_Texture; } set { if (m_Texture == value) return; m_Texture = value; SetAllDirty(); } }
+		public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; SetVerticesDirty(); } }
+
+		public void SetNativeSize()
+		{
+			if (m_Texture != null) rectTransform.sizeDelta = new Vector2(m_Texture.width * m_UVRect.width, m_Texture.height * m_UVRect.height);
+		}
+	}
+}
