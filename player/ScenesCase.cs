@@ -9,6 +9,7 @@ using UnityEngine.XR.iOS;
 public static partial class Scenes
 {
 	public const string CaseMap = "Case1/CaseMap", PathSegment = "Map/PathSegment";
+	const float MapScale = 0.25f; // the tables are in map-image pixels, the map in world units
 
 	// Case 1's places (map position; the first three are free, the rest behind the full-game gate).
 	public static readonly (string name, string title, string street, Vector2 pos)[] Places =
@@ -64,16 +65,16 @@ public static partial class Scenes
 	static void BuildGameController(GameObject g)
 	{
 		// An Android phone: no ARKit, so "Both" scene modes play the 2D hidden-object scenes.
-		Set(C<GameController>(g), "stepsPerSecond", 2f, "distanceMultiplier", 1f, "_isARSupported", false);
+		Set(C<GameController>(g), "stepsPerSecond", 2f, "distanceMultiplier", 0.8f, "_isARSupported", false);
 		Set(C<LocalizationHandler>(Go("LocalizationHandler")), "FirstCaseToSync", 1, "LastCaseToSync", 1);
 	}
 
 	static void BuildCameraZoomPinch(CameraZoomPinch z, Camera cam)
 	{
 		z.mapCamera = cam;
-		cam.orthographicSize = 400;
-		z.minOrthoSize = 150;
-		z.maxOrthoSize = 1024;
+		cam.orthographicSize = 100;
+		z.minOrthoSize = 40;
+		z.maxOrthoSize = 256;
 		z.maxTapMove = 20;
 	}
 
@@ -102,9 +103,9 @@ public static partial class Scenes
 		foreach (var p in Places)
 		{
 			GameObject l = Go(p.name, locs);
-			l.transform.localPosition = new Vector3(p.pos.x, p.pos.y, 0);
-			C<SpriteRenderer>(l).sprite = Spr("Map/Geotag", 64, 64);
-			C<BoxCollider2D>(l).size = new Vector2(64, 64);
+			l.transform.localPosition = new Vector3(p.pos.x, p.pos.y, 0) * MapScale;
+			C<SpriteRenderer>(l).sprite = Spr("Map/Geotag", 64, 64, 4);
+			C<BoxCollider2D>(l).size = new Vector2(16, 16);
 			Set(C<Location>(l), "_locationNameText", Tmp(l, "LocationName", p.title, 40), "_streetNameText", Tmp(l, "StreetName", p.street, -40),
 				"_emptyGeotag", Sr(l, "EmptyGeotag", "Map/EmptyGeotag"), "_amberEffect", Sr(l, "AmberEffect", "Map/Amber"));
 		}
@@ -115,11 +116,11 @@ public static partial class Scenes
 		{
 			MapPath mp = C<MapPath>(Go(p.name, paths));
 			mp.linePositions = new Vector3[p.points.Length];
-			for (int i = 0; i < p.points.Length; i++) mp.linePositions[i] = p.points[i];
+			for (int i = 0; i < p.points.Length; i++) mp.linePositions[i] = p.points[i] * MapScale;
 			// One segment per straight run, named by its ends as the editor names them (shared runs share a name).
 			for (int i = 0; i + 1 < p.points.Length; i++)
 			{
-				Vector2 a = p.points[i], b = p.points[i + 1];
+				Vector2 a = p.points[i] * MapScale, b = p.points[i + 1] * MapScale;
 				Vector2 s = a.x == b.x ? (a.y > b.y ? b : a) : (a.x > b.x ? b : a), e = s == a ? b : a;
 				LineRenderer lr = C<LineRenderer>(Go(string.Format("s{0}_{1}__{2}_{3}", (int)s.x, (int)s.y, (int)e.x, (int)e.y), mp.gameObject));
 				lr.positionCount = 2;
@@ -146,7 +147,7 @@ public static partial class Scenes
 	static TMPro.TextMeshPro Tmp(GameObject parent, string name, string text, float y)
 	{
 		GameObject g = Go(name, parent);
-		g.transform.localPosition = new Vector3(0, y, 0);
+		g.transform.localPosition = new Vector3(0, y * MapScale, 0);
 		TMPro.TextMeshPro t = C<TMPro.TextMeshPro>(g);
 		t.text = text;
 		return t;
@@ -155,7 +156,7 @@ public static partial class Scenes
 	static SpriteRenderer Sr(GameObject parent, string name, string sprite)
 	{
 		SpriteRenderer r = C<SpriteRenderer>(Go(name, parent));
-		r.sprite = Spr(sprite, 64, 64);
+		r.sprite = Spr(sprite, 64, 64, 4);
 		return r;
 	}
 
@@ -186,7 +187,6 @@ public static partial class Scenes
 		ss.defNonAr = phone;
 		ss.isARKitScene = false;
 		ss.CameraPosition = new Vector3(0, 1.6f, -5);
-		Btn(root, "RestartButton", ss, "RestartScene", null, "Restart");
 		return root;
 	}
 
@@ -199,7 +199,11 @@ public static partial class Scenes
 		EvidenceSpotlight spot = C<EvidenceSpotlight>(root);
 		C<HogEventLog>(root);
 
-		GameObject camGo = Go("ARCamera", root, false);
+		// The device camera: the AR session's hit tests cast from the main camera, held 1.5 m up looking down.
+		GameObject camGo = Go("ARCamera", root);
+		camGo.tag = "MainCamera";
+		camGo.transform.localPosition = new Vector3(0, 1.5f, 0);
+		camGo.transform.localRotation = Quaternion.Euler(30, 0, 0);
 		Camera cam = C<Camera>(camGo);
 		PostProcessingBehaviour tint = C<PostProcessingBehaviour>(camGo);
 		GameObject hit = Go("HitCubeParent", root);

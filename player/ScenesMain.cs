@@ -13,7 +13,8 @@ public static partial class Scenes
 		Audio(gc);
 		BuildGameController(gc);
 		C<AnalyticsController>(Go("AnalyticsController"));
-		C<DialogueManager>(Go("DialogueManager"));
+		// The build's case database is the dialogue system's initial one: case selection reads its variables before a case loads.
+		C<DialogueManager>(Go("DialogueManager")).initialDatabase = Resources.Load<DialogueDatabase>("Case1/CaseDB");
 		BuildTutorialController();
 		BuildSceneController();
 		MapController map = BuildMap();
@@ -27,8 +28,8 @@ public static partial class Scenes
 		for (int i = 0; i < 4; i++)
 		{
 			GameObject cl = Go("Cloud" + i, mc.clouds);
-			C<SpriteRenderer>(cl).sprite = Spr("Map/Cloud", 256, 128);
-			cl.transform.localPosition = new Vector3(-600 + 400 * i, 300 - 200 * i, -10);
+			C<SpriteRenderer>(cl).sprite = Spr("Map/Cloud", 256, 128, 4);
+			cl.transform.localPosition = new Vector3(-150 + 100 * i, 75 - 50 * i, -10);
 		}
 
 		GameObject guiRoot = UI("GUIRoot", null, false);
@@ -64,7 +65,7 @@ public static partial class Scenes
 		GameObject g = Go("SceneController");
 		Audio(g, null, true);
 		SceneController sc = C<SceneController>(g);
-		sc.sceneCanvas = Add<Canvas>("SceneCanvas", g, false);
+		sc.sceneCanvas = Add<Canvas>("SceneCanvas", g); // active at load, so the skins start; GUIController hides it
 		GameObject cv = sc.sceneCanvas.gameObject;
 		sc.backImage = Img(cv, "BackImage");
 		sc.backExpression = Img(cv, "BackExpression", null, false);
@@ -104,27 +105,28 @@ public static partial class Scenes
 		sr.horizontal = false;
 		ScrollableDialogueContent sdc = C<ScrollableDialogueContent>(g);
 		On(tmpl, sdc, "OnResponseSelected", tmpl.gameObject);
-		GameObject blocker = UI("TouchBlockerRoot", g, false);
+		GameObject blocker = UI("TouchBlockerRoot", g, false); // shown with the decoys while a chosen response scrolls up
 		Set(sdc, "_dialoguePanel", panel.GetComponent<RectTransform>(), "_referencePosObject", UI("ReferencePos", content).GetComponent<RectTransform>(),
 			"_referenceTopObject", UI("ReferenceTop", content).GetComponent<RectTransform>(), "_currentDialogueText", ui.subtitleText,
-			"_prevDialogueText", prev, "_currentDialogueTextDecoy", Txt(g, "DialogueTextDecoy"), "_responseTextDecoy", Txt(g, "ResponseTextDecoy"),
+			"_prevDialogueText", prev, "_currentDialogueTextDecoy", Txt(blocker, "DialogueTextDecoy"), "_responseTextDecoy", Txt(blocker, "ResponseTextDecoy"),
 			"_touchBlocker", Img(blocker, "TouchBlocker").gameObject, "_textCover", Add<RawImage>("TextCover", g), "_rootScrollRect", sr);
 		return g;
 	}
 
 	static MapController BuildMap()
 	{
-		GameObject g = Go("MapController", null, false); // the map shows only when GUIController asks
+		GameObject g = Go("MapController"); // GUIController hides it until the map is shown
 		Audio(g);
+		AudioSource unlocked = Audio(g, "Sounds/LocationUnlocked"); // enabled before MapController.OnEnable plays it
 		C<LineRenderer>(g).enabled = false;
 		C<CameraZoomPinch>(g);
 		Pedometer p = C<Pedometer>(Go("Pedometer", g));
 		_pedometer = p;
 		GameObject img = Go("MapImage", g);
-		C<SpriteRenderer>(img).sprite = Spr("Map/CityMap", 2048, 2048);
+		C<SpriteRenderer>(img).sprite = Spr("Map/CityMap", 2048, 2048, 4);
 		img.transform.localPosition = new Vector3(0, 0, 0);
 		GameObject icon = Go("PlayerIcon", g);
-		C<SpriteRenderer>(icon).sprite = Spr("Map/PlayerIcon", 64, 64);
+		C<SpriteRenderer>(icon).sprite = Spr("Map/PlayerIcon", 64, 64, 4);
 		Audio(icon, "Sounds/Walk");
 		GameObject cam = Go("MapCamera", g);
 		C<Camera>(cam).orthographic = true;
@@ -134,7 +136,7 @@ public static partial class Scenes
 			"_timeRunNotifTitles", new[] { "TimeRunDefaultNotif0Title", "TimeRunDefaultNotif1Title", "TimeRunDefaultNotif2Title" },
 			"_timeRunNotifTexts", new[] { "TimeRunDefaultNotif0Text", "TimeRunDefaultNotif1Text", "TimeRunDefaultNotif2Text" },
 			"doneSound", Resources.Load<AudioClip>("Sounds/Done"), "_playerIcon", icon.GetComponent<SpriteRenderer>(),
-			"_locationUnlockedSound", Audio(Go("LocationUnlockedSound", g), "Sounds/LocationUnlocked"));
+			"_locationUnlockedSound", unlocked);
 		BuildCameraZoomPinch(g.GetComponent<CameraZoomPinch>(), cam.GetComponent<Camera>());
 		return m;
 	}
@@ -192,8 +194,8 @@ public static partial class Scenes
 		StepCounterPanel s = C<StepCounterPanel>(g);
 		GameObject panel = UI("Panel", g);
 		GameObject four = UI("FourButtonPanel", panel);
-		Button walk = Btn(four, "WalkButton", s, "ShowPanel", 1, "Walk", "WalkButtonMsg");
-		Button wait = Btn(four, "WaitButton", s, "ShowPanel", 2, "Wait", "WaitButtonMsg");
+		Button walk = Btn(four, "WalkButton", s, "ShowPanel", 1, "Walk");
+		Button wait = Btn(four, "WaitButton", s, "ShowPanel", 2, "Wait");
 		GameObject action = UI("ActionPanel", panel, false);
 		GameObject radial = UI("RadialPanel", action);
 		UICircle radialGauge = Add<UICircle>("RadialGauge", radial);
@@ -228,12 +230,12 @@ public static partial class Scenes
 		Btn(free, "ShareButton", _facebook, "Share", null, "Share");
 		Back(free, "FreeRidesCloseButton", s, "CloseBoosterShop");
 
-		Set(s, "_panel", panel, "_fourBtnPanel", four, "_waitXMinutesButton", wait, "_waitXMinutesButtonText", wait.GetComponentInChildren<Text>(),
-			"_walkXStepsButtonText", walk.GetComponentInChildren<Text>(), "_actionPanel", action, "_radialPanel", radial,
+		Set(s, "_panel", panel, "_fourBtnPanel", four, "_waitXMinutesButton", wait, "_waitXMinutesButtonText", Lbl(wait),
+			"_walkXStepsButtonText", Lbl(walk), "_actionPanel", action, "_radialPanel", radial,
 			"_cancelButton", cancel, "_enterButton", enter, "_goButton", go, "_messageText", Txt(panel, "MessageText"),
 			"_subMessageText", Txt(panel, "SubMessageText"), "_stepsMessageText", Txt(panel, "StepsMessageText"),
 			"_textOnCounterTop", top, "_textOnCounterBottom", bottom, "_stepCounterText", counter,
-			"_startStopButtonText", startStop.GetComponentInChildren<Text>(), "_startStopButton", startStop, "_hiddenStepButton", hidden,
+			"_startStopButtonText", Lbl(startStop), "_startStopButton", startStop, "_hiddenStepButton", hidden,
 			"_closeButton", close, "_radialGauge", radialGauge, "_timeGauge", timeGauge,
 			"_moreThan50TimeColor", new Color(0.55f, 0.76f, 0.29f, 1), "_lessThan50TimeColor", new Color(1f, 0.65f, 0.15f, 1),
 			"_lessThan25TimeColor", new Color(0.83f, 0.18f, 0.18f, 1), "_boosterShop", shop, "_freeRidesScreen", free,
@@ -260,7 +262,7 @@ public static partial class Scenes
 		Text ins2 = Txt(g, "InstructionsText2", "She is somewhere in the city", null, false);
 		Button b = Btn(g, "MinigameButton", null, null, null, "Cancel", null);
 		On(b, g.AddComponent<FindWifeMinigame>(), "OnCancelPressed");
-		Set(g.GetComponent<FindWifeMinigame>(), "_backgroundMap", drag, "_wifeImage", wife, "_buttonText", b.GetComponentInChildren<Text>(),
+		Set(g.GetComponent<FindWifeMinigame>(), "_backgroundMap", drag, "_wifeImage", wife, "_buttonText", Lbl(b),
 			"_instructionsText", C<GlowingAnim>(ins.gameObject), "_instructionsText_2", C<GlowingAnim>(ins2.gameObject),
 			"_congratsText", Txt(g, "CongratsText", "You found her! A free ride for you.", null, false), "_hint", Img(g, "Hint", "Map/Hint", false),
 			"_lightSpotRadius", 148, "_wifePosCandidates", new[] { new Vector2(400, 300), new Vector2(-500, 200), new Vector2(300, -450) },
@@ -286,7 +288,7 @@ public static partial class Scenes
 			screens[i].screenType = types[i];
 			Button item = Btn(screens[i].gameObject, "Item", null, null, null, "");
 			NotebookScreenItem it = C<NotebookScreenItem>(item.gameObject);
-			it.textItem = item.GetComponentInChildren<Text>();
+			it.textItem = Lbl(item);
 			it.secondTextItem = Txt(item.gameObject, "SecondText");
 			it.iconItem = Img(item.gameObject, "Icon", null, false);
 			it.statusBar = Add<RawImage>("StatusBar", item.gameObject);

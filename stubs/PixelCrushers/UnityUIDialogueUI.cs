@@ -2,6 +2,7 @@
 // response buttons made from a template, continue button), UnityUIResponseButton, Response, FormattedText,
 // Subtitle and ConversationState.
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,7 +11,8 @@ namespace PixelCrushers.DialogueSystem
 	public class FormattedText
 	{
 		public string text;
-		public FormattedText(string text) { this.text = text ?? string.Empty; }
+		// [var=X] markup shows the Lua variable's value.
+		public FormattedText(string text) { this.text = Regex.Replace(text ?? string.Empty, @"\[var=([^\]]+)\]", m => DialogueLua.GetVariable(m.Groups[1].Value).AsString); }
 	}
 
 	public class Response

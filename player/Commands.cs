@@ -1,0 +1,227 @@
+// The player's typed commands, one a line; Execute answers with the text to print, and the game goes on after a wrong one.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using com.jallelio.androidplugins;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class Commands
+{
+	public const string Help =
+		"Commands:\n" +
+		"  click <name>          press a button (by object name or label) or a clickable object\n" +
+		"  tap <place>           tap a place on the map (a Location by name); tap screen: the middle of the screen\n" +
+		"  type <field> <text>   type into an input field\n" +
+		"  key escape            press the back key\n" +
+		"  walk <n>              walk n steps (the pedometer counts them)\n" +
+		"  wait <seconds>        let time pass\n" +
+		"  answer <button>       answer the open dialog with a button title\n" +
+		"  focus off|on          take the app's focus away and back\n" +
+		"  show                  the screen: what is up, its texts and buttons\n" +
+		"  help, quit\n";
+
+	public static bool QuitRequested { get; private set; }
+	const int SettleFrames = 3;
+
+	public static string Execute(string line)
+	{
+		line = (line ?? string.Empty).Trim();
+		if (line.Length == 0 || line.StartsWith("#"))
+			return string.Empty;
+		string[] p = line.Split(new[] { ' ' }, 2);
+		string cmd = p[0].ToLowerInvariant(), arg = p.Length > 1 ? p[1].Trim() : string.Empty;
+		try
+		{
+			switch (cmd)
+			{
+				case "click": return Settle(Click(arg));
+				case "tap": return Settle(Tap(arg));
+				case "type": return Settle(Type(arg));
+				case "key":
+					if (!arg.Equals("escape", StringComparison.OrdinalIgnoreCase) && !arg.Equals("back", StringComparison.OrdinalIgnoreCase))
+						return "Unknown key '" + arg + "': only escape.\n";
+					Host.PressKey(KeyCode.Escape);
+					Host.Run(0.4f); // the back button acts 0.2 s after the press
+					return "Pressed escape.\n";
+				case "walk":
+					int steps;
+					if (!int.TryParse(arg, out steps) || steps <= 0)
+						return "walk needs a number of steps, e.g. walk 100\n";
+					PedometerPlugin.FeedSteps(steps);
+					return Settle("Walked " + steps + " steps.\n");
+				case "wait":
+					float secs;
+					if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out secs) || secs < 0)
+						return "wait needs seconds, e.g. wait 2\n";
+					Host.Run(secs);
+					return "Waited " + secs.ToString(CultureInfo.InvariantCulture) + " s.\n";
+				case "answer": return Settle(Answer(arg));
+				case "focus":
+					if (arg != "on" && arg != "off")
+						return "focus needs on or off\n";
+					Host.SetFocus(arg == "on");
+					return Settle("Focus " + arg + ".\n");
+				case "show": return Show();
+				case "help": return Help;
+				case "quit":
+				case "exit":
+					QuitRequested = true;
+					return "Bye.\n";
+				default: return "Unknown command '" + p[0] + "'. Type help for the commands.\n";
+			}
+		}
+		catch (Exception e)
+		{
+			return "Command failed: " + e.Message + "\n";
+		}
+	}
+
+	static string Settle(string result)
+	{
+		Host.Step(SettleFrames);
+		return result;
+	}
+
+	static string Click(string name)
+	{
+		if (name.Length == 0)
+			return "click needs a button name; show lists them.\n";
+		if (Host.Click(name))
+			return "Clicked " + name + ".\n";
+		// By name in another case, or by the label a player reads.
+		foreach (MonoBehaviour c in Clickables())
+		{
+			Button b = c as Button;
+			if (c.gameObject.name.Equals(name, StringComparison.OrdinalIgnoreCase) || (b != null && Label(b).Equals(name, StringComparison.OrdinalIgnoreCase)))
+			{
+				if (b != null && !b.IsInteractable())
+					return "The button " + name + " is disabled.\n";
+				var ed = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1, position = c.transform.position };
+				ExecuteEvents.Execute(c.gameObject, ed, ExecuteEvents.pointerClickHandler);
+				return "Clicked " + name + ".\n";
+			}
+		}
+		return "No button '" + name + "' on the screen. Buttons: " + string.Join(", ", ButtonNames()) + "\n";
+	}
+
+	static string Tap(string place)
+	{
+		if (place.Equals("screen", StringComparison.OrdinalIgnoreCase))
+		{
+			Host.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f));
+			return "Tapped the screen.\n";
+		}
+		foreach (Location l in Object.FindObjectsOfType<Location>())
+			if (l.name.Equals(place, StringComparison.OrdinalIgnoreCase) && l.gameObject.activeInHierarchy)
+			{
+				Host.MouseDown(l.gameObject);
+				return "Tapped " + l.name + ".\n";
+			}
+		List<string> names = Places();
+		return names.Count == 0 ? "The map is not on the screen.\n" : "No place '" + place + "' on the map. Places: " + string.Join(", ", names) + "\n";
+	}
+
+	static string Type(string arg)
+	{
+		string[] p = arg.Split(new[] { ' ' }, 2);
+		if (p[0].Length == 0)
+			return "type needs a field and a text, e.g. type NameInputField Anna\n";
+		string text = p.Length > 1 ? p[1] : string.Empty;
+		if (Host.Type(p[0], text))
+			return "Typed into " + p[0] + ".\n";
+		var fields = new List<string>();
+		foreach (InputField f in Object.FindObjectsOfType<InputField>())
+			if (f.gameObject.activeInHierarchy) fields.Add(f.gameObject.name);
+		return "No input field '" + p[0] + "' on the screen. Fields: " + (fields.Count == 0 ? "none" : string.Join(", ", fields)) + "\n";
+	}
+
+	static string Answer(string title)
+	{
+		NativeDialogPlugin.Dialog d = NativeDialogPlugin.Open;
+		if (d == null)
+			return "No dialog is open.\n";
+		foreach (string b in new[] { d.okButton, d.cancelButton })
+			if (!string.IsNullOrEmpty(b) && b.Equals(title, StringComparison.OrdinalIgnoreCase))
+				title = b;
+		return NativeDialogPlugin.Answer(title) ? "Answered " + title + ".\n" : "The dialog has no button '" + title + "': " + d + "\n";
+	}
+
+	public static string Show()
+	{
+		var sb = new StringBuilder();
+		string screen = GUIController.Instance != null ? GUIController.Instance.CurrentScreenID.ToString() : "StartScreen (loading)";
+		if (StartScreen.Instance != null && StartScreen.Instance.gameObject.activeInHierarchy && GUIController.Instance == null)
+			screen = "StartScreen";
+		sb.Append("Screen: ").Append(screen).Append('\n');
+		NativeDialogPlugin.Dialog d = NativeDialogPlugin.Open;
+		if (d != null)
+			sb.Append("Dialog: ").Append(d).Append('\n');
+		var texts = new List<string>();
+		foreach (string t in Host.ActiveTexts())
+			texts.Add(t.Replace("\n", " / "));
+		sb.Append("Texts: ").Append(texts.Count == 0 ? "none" : string.Join(" | ", texts)).Append('\n');
+		sb.Append("Buttons: ").Append(string.Join(", ", ButtonNames())).Append('\n');
+		var fields = new List<string>();
+		foreach (InputField f in Object.FindObjectsOfType<InputField>())
+			if (f.gameObject.activeInHierarchy) fields.Add(f.gameObject.name + " \"" + f.text + "\"");
+		if (fields.Count > 0)
+			sb.Append("Fields: ").Append(string.Join(", ", fields)).Append('\n');
+		List<string> places = Places();
+		if (places.Count > 0)
+		{
+			MapController m = MapController.Instance;
+			sb.Append("Map: at ").Append(m.CurrentLocation != null ? m.CurrentLocation.name : "?");
+			if (m.DestinationLocation != null)
+				sb.Append(", going to ").Append(m.DestinationLocation.name);
+			sb.Append(", steps ").Append(m.AvailableSteps).Append(". Places: ").Append(string.Join(", ", places)).Append('\n');
+		}
+		return sb.ToString();
+	}
+
+	static List<string> Places()
+	{
+		var list = new List<string>();
+		if (MapController.Instance == null || !MapController.Instance.gameObject.activeInHierarchy)
+			return list;
+		foreach (Location l in MapController.Instance.LocationList)
+			if (l != null && l.gameObject.activeInHierarchy && l.Mode == LocationMode.AVAILABLE)
+				list.Add(l.name);
+		return list;
+	}
+
+	// Active, enabled objects that take clicks: buttons and the scenes' clickable things.
+	static List<MonoBehaviour> Clickables()
+	{
+		var list = new List<MonoBehaviour>();
+		foreach (MonoBehaviour c in Object.FindObjectsOfType<MonoBehaviour>())
+			if (c is IPointerClickHandler && c.isActiveAndEnabled) list.Add(c);
+		list.Reverse(); // later objects are drawn in front
+		return list;
+	}
+
+	static List<string> ButtonNames()
+	{
+		var list = new List<string>();
+		foreach (MonoBehaviour c in Clickables())
+		{
+			Button b = c as Button;
+			string n = c.gameObject.name, l = b != null ? Label(b) : string.Empty;
+			if (b != null && !b.IsInteractable()) n += " (disabled)";
+			else if (l.Length > 0 && l != c.gameObject.name) n += " \"" + l + "\"";
+			list.Add(n);
+		}
+		list.Reverse();
+		return list;
+	}
+
+	static string Label(Button b)
+	{
+		Text t = b.GetComponentInChildren<Text>();
+		if (t == null) t = b.GetComponent<Text>();
+		return t != null ? t.text.Replace("\n", " ") : string.Empty;
+	}
+}
