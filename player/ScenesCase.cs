@@ -44,6 +44,8 @@ public static partial class Scenes
 
 	public static readonly string[] HogScenes = { "CrimeScene", "Morgue" };
 	public static readonly (int id, string name)[] HogItems = { (1, "Evidence1"), (2, "Evidence2"), (3, "Evidence3") };
+	// Each scene hides its own evidence: the Morgue's ids 1-3, the crime scene's 4-6.
+	static int HogIdOffset(string scene) { return scene == "CrimeScene" ? 3 : 0; }
 
 	static void RegisterCasePrefabs()
 	{
@@ -171,9 +173,9 @@ public static partial class Scenes
 			Img(ui, "SceneImage", "Case1/hog/" + name + "Image");
 		foreach (var it in HogItems)
 		{
-			Image img = Img(root, it.name, "Case1/evidence/" + it.name);
+			Image img = Img(root, it.name, "Case1/evidence/Evidence" + (it.id + HogIdOffset(name)));
 			SearchingItem si = C<SearchingItem>(img.gameObject);
-			si.id = it.id;
+			si.id = it.id + HogIdOffset(name);
 		}
 		ClickableObject drawer = C<ClickableObject>(Img(root, "Drawer", "Case1/hog/Drawer").gameObject);
 		drawer.InitialState = false;
@@ -223,7 +225,7 @@ public static partial class Scenes
 			C<BoxCollider>(it);
 			C<Rigidbody>(it);
 			SearchingItem si = C<SearchingItem>(it);
-			si.id = HogItems[i].id;
+			si.id = HogItems[i].id + HogIdOffset(name);
 			si.evidencePickupObject = picks[i] = Go(HogItems[i].name + "Pickup", spot.gameObject, false);
 			HideObjectOnClick hide = C<HideObjectOnClick>(it);
 			hide.objectsToHide = new Renderer[] { it.GetComponent<MeshRenderer>() };

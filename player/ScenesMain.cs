@@ -14,7 +14,9 @@ public static partial class Scenes
 		BuildGameController(gc);
 		C<AnalyticsController>(Go("AnalyticsController"));
 		// The build's case database is the dialogue system's initial one: case selection reads its variables before a case loads.
-		C<DialogueManager>(Go("DialogueManager")).initialDatabase = Resources.Load<DialogueDatabase>("Case1/CaseDB");
+		GameObject dm = Go("DialogueManager");
+		C<DatabaseEventCatcher>(dm);
+		C<DialogueManager>(dm).initialDatabase = Resources.Load<DialogueDatabase>("Case1/CaseDB");
 		BuildTutorialController();
 		BuildSceneController();
 		MapController map = BuildMap();
@@ -362,7 +364,7 @@ public static partial class Scenes
 		GameObject stars = UI("RankStars", g);
 		for (int i = 0; i < 10; i++) Img(stars, "Star" + i, "UI/Star");
 		GameObject opt = UI("OptionalQuests", g), main = UI("MainQuests", g);
-		Set(cr, "_titleWithCaseNumParamText", Txt(g, "TitleText", "Case {0} report"), "_caseReportImageParallax", Img(g, "ReportImageParallax"),
+		Set(cr, "_titleWithCaseNumParamText", Txt(g, "TitleText", "Case $P0 report"), "_caseReportImageParallax", Img(g, "ReportImageParallax"),
 			"_caseReportImage", Img(g, "ReportImage"), "_caseStepCounterText", Txt(g, "CaseStepsText"),
 			"_optQuestsCounterText", Txt(g, "OptQuestsCounterText"), "_optQuestsChildBar", Bar(g, "OptQuestsBar"),
 			"_totalStepsRankCounterText", Txt(g, "TotalStepsText"), "_totalStepsRankChildBar", Bar(g, "TotalStepsBar"),

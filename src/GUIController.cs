@@ -318,13 +318,12 @@ public class GUIController : MonoBehaviour {
     }
 
     public void ShowMap() {
-        TutorialController.Instance.TriggerTutorial("MapOpened");
-
         Debug.Log("[GUIController] ShowMap");
 
         SceneController.Instance.PauseSound();
         this.HideAll(false);
         this.CurrentScreenID = ScreenID.Map;
+        TutorialController.Instance.TriggerTutorial("MapOpened");
 
         MapController.Instance.gameObject.SetActive(true);
 

@@ -86,6 +86,8 @@ namespace PixelCrushers.DialogueSystem
 		{
 			Run r = _run;
 			if (r != null && r.phase == Phase.Continue && r.continueAt >= 0 && Time.time >= r.continueAt) ContinueLine();
+			// A sequencer message received since the last frame ends its wait here, as the sequencer runs in the frame.
+			else if (r != null && r.phase == Phase.Sequence && r.waited && r.waitMessage == null) TryAdvance(r);
 		}
 
 		// Host reset: forget databases, UI and conversation (the Lua state is Lua.Reset's).
@@ -377,7 +379,6 @@ namespace PixelCrushers.DialogueSystem
 			Run r = _run;
 			if (r == null || r.phase != Phase.Sequence || r.waitMessage != message) return;
 			r.waitMessage = null;
-			TryAdvance(r);
 		}
 	}
 }

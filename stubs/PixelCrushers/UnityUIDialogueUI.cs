@@ -95,7 +95,7 @@ namespace PixelCrushers.DialogueSystem
 		public virtual void ShowSubtitle(Subtitle subtitle)
 		{
 			if (subtitleText != null) subtitleText.text = subtitle.formattedText.text;
-			if (npcNameText != null) npcNameText.text = subtitle.speaker != null ? subtitle.speaker.Name : string.Empty;
+			if (npcNameText != null) npcNameText.text = subtitle.speaker != null ? DialogueLua.GetLocalizedActorField(subtitle.speaker.Name, "Name").AsString : string.Empty;
 		}
 
 		public virtual void ShowResponses(Subtitle subtitle, Response[] responses)

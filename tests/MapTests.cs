@@ -1,0 +1,242 @@
+// Jobs 8-10: the case map and walking, waiting and timed paths, encounters on a path; and the rules they rest on.
+using System.Linq;
+using com.jallelio.androidplugins;
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+using SentEvent = UnityEngine.Analytics.Analytics.Event;
+
+// Shared steps of the map tests: case 1 started with the intro skipped, the player on the map at START.
+public abstract class MapTest : GameTest
+{
+	protected static MapController Map { get { return MapController.Instance; } }
+
+	protected static void StartCase()
+	{
+		Do("click NewCaseButton", "wait 3", "click BuyStartButton", "type NameInputField Anna", "click NextButton",
+			"click Skip intro", "click Continue", "wait 1");
+	}
+
+	// Walks to the newspaper boy and talks to him: Police opens, and the Graffity encounter waits on NewspaperBoy_Police
+	// (140 steps, the encounter at 40 %: step 56).
+	protected static void MeetNewspaperBoy()
+	{
+		Do("tap NewspaperBoy", "click WalkButton", "walk 100", "wait 3", "click EnterButton",
+			"click Here's a penny for your trouble.", "click Continue", "wait 1");
+	}
+
+	// The app closed and opened again: the same data folder, a fresh engine.
+	protected static void Restart()
+	{
+		Host.Reset();
+		Scenes.Start();
+		Host.Step(3);
+	}
+
+	protected static string Text(string name)
+	{
+		GameObject g = Host.Find(name);
+		return g == null ? null : g.GetComponentInChildren<Text>().text;
+	}
+
+	protected static SentEvent Event(string name)
+	{
+		return UnityEngine.Analytics.Analytics.SentEvents.LastOrDefault(e => e.name == name);
+	}
+
+	protected static string Dialog { get { return NativeDialogPlugin.Open == null ? null : NativeDialogPlugin.Open.title; } }
+}
+
+public class MapTests : MapTest
+{
+	// ---- job 8: map and walking ----
+
+	[Fact]
+	public void TheMapOffersOpenPlacesAndAPathCostsItsLengthInSteps()
+	{
+		StartCase();
+		Assert.Contains("Places: START, NewspaperBoy\n", Commands.Show()); // Police is still closed
+		Do("tap NewspaperBoy");
+		Assert.Equal("NEWSPAPER BOY", Text("MessageText"));
+		Assert.Equal("Walk 100 steps", Text("WalkButton")); // (300 + 200 px) * 0.25 units * 0.8 steps
+		Assert.Equal("Wait 1 min", Text("WaitButton")); // at 2 steps a second
+		Do("wait 0.3", "click ClosePanelButton");
+		Assert.Null(Map.DestinationLocation);
+		Assert.Null(Host.Find("StepCounterPanel"));
+	}
+
+	[Fact]
+	public void AWalkCountsDownToArrivalThenTheIconGoesThereAndThePlaceIsEntered()
+	{
+		StartCase();
+		Do("tap NewspaperBoy", "click WalkButton", "walk 60", "wait 4"); // the permission check at 3 s lets it go on
+		Assert.Equal("40", Text("StepCounterText"));
+		Assert.Null(Dialog);
+		Assert.True(PedometerPlugin.IsCounting);
+
+		Do("walk 40", "wait 0.5");
+		Vector3 icon = Host.Find("PlayerIcon").transform.position, place = Host.Find("NewspaperBoy").transform.position;
+		Assert.InRange(icon.x, 1f, place.x - 1f); // on its way along the path
+		Assert.NotNull(Event("PathFinish"));
+		Do("wait 2");
+		Assert.Equal("NewspaperBoy", DialogueLua.GetVariable("currentLocation").AsString);
+		Assert.Equal((Vector2)place, (Vector2)Host.Find("PlayerIcon").transform.position);
+		Do("click EnterButton");
+		Assert.Contains("Extra, extra!", Commands.Show());
+	}
+
+	[Fact]
+	public void TheWayBackTakesTheReversedPath()
+	{
+		StartCase();
+		Do("tap NewspaperBoy", "click WalkButton", "walk 100", "wait 3", "click ClosePanelButton", "tap START");
+		Assert.Equal("Walk 100 steps", Text("WalkButton"));
+		Do("click WalkButton", "walk 100", "wait 0.5");
+		Vector3 icon = Host.Find("PlayerIcon").transform.position; // first down Fleet Street's last stretch: x 75, y 50 -> 0
+		Assert.Equal(75f, icon.x, 3);
+		Assert.InRange(icon.y, 1f, 49f);
+		Do("wait 2");
+		Assert.Equal("START", Map.CurrentLocation.name);
+	}
+
+	[Fact]
+	public void CancellingAWalkAsksFirst()
+	{
+		StartCase();
+		Do("tap NewspaperBoy", "click WalkButton", "walk 40", "click StartStopButton");
+		Assert.Equal("Cancel walk", Dialog);
+		Do("answer No", "walk 10");
+		Assert.Equal("50", Text("StepCounterText"));
+		Do("click StartStopButton", "answer Yes");
+		Assert.False(PedometerPlugin.IsCounting);
+		Assert.Equal(0, Map.AvailableSteps);
+		Assert.NotNull(Event("PathCancel"));
+		Assert.Equal("Walk 100 steps", Text("WalkButton"));
+	}
+
+	// ---- job 9: waiting and timed paths ----
+
+	[Fact]
+	public void WaitingTravelsByTime()
+	{
+		StartCase();
+		Do("click ProfileButton");
+		for (int i = 0; i < 6; i++)
+			Do("click PedometerModeButton");
+		Assert.Equal("Debug Mode: 3", Text("PedometerModeText")); // time runs 50 times faster: 100 steps a second
+		Do("key escape", "tap NewspaperBoy", "click WaitButton");
+		Assert.Equal("1", Text("StepCounterText")); // minutes
+		Assert.True(Logged("[Notification] Schedule Notification: You have reached NEWSPAPER BOY."));
+		Host.RealTime = true;
+		Do("wait 1.3");
+		Host.RealTime = false;
+		Do("wait 2");
+		Assert.Equal("NewspaperBoy", Map.CurrentLocation.name);
+		Assert.NotNull(Event("OnEventWait"));
+	}
+
+	[Fact]
+	public void ATimeLimitedPathTimesOutAndStartsOver()
+	{
+		StartCase();
+		DialogueLua.SetVariable("time_of_START_NewspaperBoy", 2); // seconds
+		Do("tap NewspaperBoy");
+		Assert.False(Host.Find("WaitButton").GetComponent<Button>().interactable);
+		Do("click WalkButton", "walk 30");
+		Host.RealTime = true;
+		Do("wait 2.3");
+		Assert.Equal("Time out", Dialog);
+		Assert.Equal(0, Map.AvailableSteps);
+		Assert.False(PedometerPlugin.IsCounting);
+		Assert.NotNull(Event("PathTimeout"));
+	}
+
+	[Fact]
+	public void ATimedWalkInTheBackgroundNotifiesAsTimeRunsOut()
+	{
+		StartCase();
+		DialogueLua.SetVariable("time_of_START_NewspaperBoy", 4);
+		Do("tap NewspaperBoy", "click WalkButton", "focus off", "walk 10");
+		Host.RealTime = true;
+		Do("wait 2.4"); // half the time gone
+		Assert.Contains("TriggerNotification: Hurry up | 1 minutes left to reach NEWSPAPER BOY.", NotificationPlugin.Calls);
+	}
+
+	// ---- job 10: encounters ----
+
+	[Fact]
+	public void AnEncounterStopsTheWalkAtItsStepAndItsConversationLeadsBackToTheWalk()
+	{
+		StartCase();
+		MeetNewspaperBoy();
+		Do("tap Police");
+		Assert.Equal("Walk 140 steps", Text("WalkButton"));
+		Do("click WalkButton", "walk 55");
+		Assert.Equal("85", Text("StepCounterText"));
+		Do("walk 5");
+		Assert.Equal("Encounter", Text("MessageText"));
+		Assert.Equal(31, Event("OnPathEvent").parameters["encounterConvId"]);
+		Do("click GoButton");
+		Assert.Contains("THE BUTCHER KNOWS", Commands.Show());
+		Do("click Continue", "wait 1");
+		Assert.False(DialogueLua.GetVariable("encounter_Graffity").AsBool);
+		Assert.Equal("80", Text("StepCounterText"));
+		Do("walk 80", "wait 3");
+		Assert.Equal("Police", Map.CurrentLocation.name);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AnEncounterCanSendThePlayerOnATimedDetour(bool inTime)
+	{
+		StartCase();
+		MeetNewspaperBoy();
+		// Case 1's encounters lead to no detour: here Graffity sends the player on a 2 s path with a completion script.
+		MapPath detour = Map.GetComponentsInChildren<MapPath>(true).First(p => p.name == "Police_Church");
+		detour.timeLimit = 2;
+		detour.luaScript = "Variable[\"detourDone\"] = true";
+		Map.GetComponentsInChildren<Encounter>(true).First(e => e.conversationID == 31).timedPathToActive = detour.name;
+		Do("tap Police", "click WalkButton", "walk 60", "click GoButton", "click Continue", "wait 0.5");
+		Assert.Equal(detour, Map.CurrentPath);
+		Assert.Equal("1 minutes left", Text("SubMessageText"));
+		if (inTime)
+		{
+			Do("walk 80", "wait 3");
+			Assert.True(DialogueLua.GetVariable("detourDone").AsBool);
+			Assert.Equal("Police", Map.CurrentLocation.name);
+			return;
+		}
+		Host.RealTime = true;
+		Do("wait 2");
+		Assert.Equal("Time out", Dialog);
+		Assert.Equal("NewspaperBoy_Police", Map.CurrentPath.name);
+		Assert.Equal(60, Map.AvailableSteps); // the detour's failure keeps the way walked
+	}
+
+	// ---- rules ----
+
+	[Theory]
+	[InlineData("START_Police", "Walk 120 steps", false)] // Lua path_for_ names another path
+	[InlineData("Nowhere", "Walk 100 steps", true)] // a missing path is made from the reversed one
+	public void LuaCanRedirectAPairOfPlaces(string path, string walk, bool made)
+	{
+		StartCase();
+		DialogueLua.SetVariable("path_for_START_NewspaperBoy", path);
+		Do("tap NewspaperBoy");
+		Assert.Equal(walk, Text("WalkButton"));
+		Assert.Equal(made, Logged("[MapController] Required path was not found! Creating one."));
+	}
+
+	[Fact]
+	public void TappingTheCurrentPlaceEntersItsConversation()
+	{
+		StartCase(); // the intro gave START the conversation "Home"
+		Do("tap START");
+		Assert.Equal("Reached", Text("StepsMessageText"));
+		Do("click EnterButton");
+		Assert.Contains("Back home.", Commands.Show());
+	}
+}

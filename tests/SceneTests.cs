@@ -1,0 +1,198 @@
+// Hidden-object scenes in 2D and AR, the case report and the scene helpers (jobs 13, 14, 15, 26).
+using System.Linq;
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The player's way into a case: a new case, a name, the intro skipped, then the map.
+public static class Play
+{
+	// lua runs in the intro's last line, as the story sets up places and tasks there.
+	public static void StartCase(string lua = null)
+	{
+		Commands.Execute("click NewCaseButton");
+		Commands.Execute("wait 3");
+		foreach (string l in new[] { "click BuyStartButton", "type NameInputField Anna", "click NextButton", "click SkipIntroButton" })
+			Commands.Execute(l);
+		if (lua != null) Lua.Run(lua);
+		Commands.Execute("click Continue");
+	}
+
+	public static string Opens(string place, int conversation)
+	{
+		return "Variable[\"available_" + place + "\"] = true; Variable[\"conversation_for_" + place + "\"] = " + conversation + "; ";
+	}
+
+	// Walks to a place and enters it.
+	public static void Enter(string place, int steps)
+	{
+		foreach (string l in new[] { "tap " + place, "click WalkButton", "walk " + steps, "wait 3", "click EnterButton" })
+			Commands.Execute(l);
+	}
+
+	// The morgue's hidden-object scene, after its conversation; ar plays it as a device with ARKit does.
+	public static void MorgueHog(bool ar = false)
+	{
+		StartCase(Opens("Morgue", 12));
+		if (ar) typeof(GUIController).GetProperty("SceneMode").SetValue(GUIController.Instance, SceneModeEnum.Only3D);
+		Enter("Morgue", 140);
+		Commands.Execute("click Thank you, Doctor.");
+	}
+
+	public static bool Up(string name) { return Host.Find(name) != null; }
+	public static string Text(string name) { return Host.Find(name).GetComponent<Text>().text; }
+	public static string Evidence(int id) { return DialogueLua.GetQuestField("case1evidence", "Entry " + id + " State").AsString; }
+
+	public static System.Collections.Generic.Dictionary<string, object> Event(string name)
+	{
+		UnityEngine.Analytics.Analytics.Event e = UnityEngine.Analytics.Analytics.SentEvents.LastOrDefault(x => x.name == name);
+		Assert.True(e != null, "no analytics event " + name);
+		return e.parameters;
+	}
+
+	public static SearchingItemInList Row(string item)
+	{
+		return Object.FindObjectsOfType<SearchingItemInList>().First(r => r.gameObject.activeInHierarchy && r.txt.text == item);
+	}
+}
+
+public class SceneTests : GameTest
+{
+	[Fact]
+	public void Hog2D_ListMarksFoundItems_RestartKeepsThem_AllFoundLeadsOn()
+	{
+		Play.MorgueHog();
+		Assert.Equal(ScreenID.Evidence, GUIController.Instance.CurrentScreenID);
+		Assert.False(Play.Row("Butcher's receipt").check);
+
+		Do("click Evidence2");
+		Assert.Equal("success", Play.Evidence(2));
+		Assert.True(Play.Row("Butcher's receipt").check);
+		Assert.True(Play.Row("Butcher's receipt").checkedImg.gameObject.activeSelf); // the check mark shows a found item
+		Assert.False(Play.Row("Pocket watch").checkedImg.gameObject.activeSelf);
+
+		Do("click RestartSceneButton");
+		Assert.True(Play.Row("Butcher's receipt").check);
+		Assert.False(Play.Up("Evidence2"));
+
+		Do("click Evidence1", "click Evidence3", "wait 1.5");
+		Assert.Equal(ScreenID.DialogueScene, GUIController.Instance.CurrentScreenID);
+		Assert.Contains("A receipt from Crane's butcher shop", Do("show"));
+		Assert.Equal(QuestState.Success, QuestLog.GetQuestEntryState("case1todo", 3));
+	}
+
+	[Fact]
+	public void ArRound_ScanPlaceCountLightSpotlightAndFinish()
+	{
+		Play.MorgueHog(ar: true);
+		Assert.True(Play.Up("ScanExplanation"));
+		Assert.True(Play.Up("RegularUI"));
+		Assert.False(Play.Up("iPadUI"));
+		Do("wait 6");
+		Assert.True(Play.Up("TapToPlace"));
+
+		Do("tap screen");
+		Assert.True(Play.Up("ARScene"));
+		Assert.False(Play.Up("TransparentScene"));
+		Do("click ScaleUpButton");
+		Assert.Equal(1.1f, Host.Find("ARScene").transform.localScale.x, 3);
+
+		Do("click StartHogButton", "tap screen", "tap screen");
+		Assert.True(Play.Up("RunningControls"));
+		Assert.Equal("Taps: 5/7", Play.Text("TapCounterText"));
+
+		Do("click Door", "wait 2.5");
+		Assert.Equal(90f, Host.Find("Door").transform.localEulerAngles.y, 1);
+
+		Do("click Evidence1");
+		Assert.Equal("success", Play.Evidence(1));
+		Transform rotator = Host.Find("Rotator").transform;
+		Assert.Equal(1, rotator.childCount); // the found item turns in the spotlight
+		Do("wait 0.2");
+		Assert.NotEqual(0f, rotator.localEulerAngles.y);
+		Assert.False(Play.Up("Evidence3"));
+		Do("click LightButton");
+		Assert.True(Play.Up("Evidence3"));
+		Assert.True(Host.Find("ARCamera").GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().enabled);
+		Do("click Evidence3", "wait 5.5", "click Evidence2", "wait 1.5");
+		Assert.Equal(ScreenID.DialogueScene, GUIController.Instance.CurrentScreenID);
+		Assert.Equal(QuestState.Success, QuestLog.GetQuestEntryState("case1todo", 3));
+	}
+
+	[Fact]
+	public void ArRound_TapBudgetSpentFailsAndCountsTheFailure()
+	{
+		Play.MorgueHog(ar: true);
+		Do("wait 6", "tap screen", "click StartHogButton", "click Evidence1");
+		for (int i = 0; i < 7; i++) Do("tap screen");
+		Assert.True(Play.Up("FailScreen"));
+		Assert.Equal(I2.Loc.ScriptLocalization.AR_lose_clicks, Play.Text("ResultText"));
+		Assert.NotEqual("success", Play.Evidence(1)); // found items are given back
+		Assert.Equal(1, Play.Event("HOG_FAILED_MORGUE")["amountOfFailedAttempts"]);
+		Do("click RestartHogButton");
+		Assert.True(Play.Up("ScanExplanation"));
+	}
+
+	[Fact]
+	public void ArRound_TimeRunsOut()
+	{
+		Play.MorgueHog(ar: true);
+		Do("wait 6", "tap screen");
+		Host.Find("HogCanvas").transform.parent.GetComponent<TimerAndClickCounter>().timeLimit = 1;
+		Host.RealTime = true;
+		Do("click StartHogButton", "wait 2.2");
+		Assert.True(Play.Up("FailScreen"));
+		Assert.Equal(I2.Loc.ScriptLocalization.AR_lose_time, Play.Text("ResultText"));
+	}
+
+	[Fact]
+	public void CaseReport_StepsRankQuests_ThenReviewRequest()
+	{
+		Play.StartCase(Play.Opens("NewspaperBoy", 20) + "SetToDoItemAsDone(1); SetSideQuestAsDone(1)");
+		Play.Enter("NewspaperBoy", 100);
+		Do("click Continue", "click Continue", "wait 1");
+		Assert.Equal(ScreenID.CaseReport, GUIController.Instance.CurrentScreenID);
+		Assert.Equal("Case 1 report", Play.Text("TitleText"));
+		Assert.Equal("100", Play.Text("CaseStepsText"));
+		Assert.Equal("100/10,000", Play.Text("TotalStepsText"));
+		Assert.Equal(1, Host.Find("CaseReportScreen").transform.Find("RankStars").GetComponentsInChildren<Image>().Count(i => i.enabled));
+		Assert.Equal("1/3", Play.Text("OptQuestsCounterText"));
+		Assert.Equal("Ask the newspaper boy on Fleet Street what he saw.", Play.Text("MainQuest"));
+
+		Do("answer Yes");
+		Assert.Contains("Rate", Do("show"));
+		Do("answer " + com.jallelio.androidplugins.NativeDialogPlugin.Open.okButton);
+		Assert.StartsWith("https://play.google.com/store/apps/details?id=", Host.LastOpenedURL);
+	}
+
+	[Fact]
+	public void CaseReport_OpensOnTheFifthSecretPress()
+	{
+		Play.StartCase();
+		Do("click ProfileButton");
+		for (int i = 0; i < 4; i++) Do("click SecretButton");
+		Assert.False(Play.Up("CaseReportScreen"));
+		Do("click SecretButton");
+		Assert.True(Play.Up("CaseReportScreen"));
+	}
+
+	// The helpers the scenes use: clouds drift with the wind inside the map, a new place's amber glows out,
+	// a tutorial's close button toggles it off, the booster count is placed by OffsetCharacter.
+	[Fact]
+	public void SceneHelpers_AsTheScenesUseThem()
+	{
+		Play.StartCase();
+		Vector3 cloud = Host.FindAny("Cloud1").transform.position;
+		Do("wait 1");
+		Assert.NotEqual(cloud, Host.FindAny("Cloud1").transform.position);
+		GameObject amber = Host.FindAny("NewspaperBoy").transform.Find("AmberEffect").gameObject; // the place the intro opened
+		Assert.True(amber.activeInHierarchy);
+		Do("wait 7");
+		Assert.False(amber.activeInHierarchy);
+
+		Assert.True(Play.Up("Tutorial_MapOpened"));
+		Do("click TutorialCloseButton");
+		Assert.False(Play.Up("Tutorial_MapOpened"));
+	}
+}
