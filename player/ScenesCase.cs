@@ -11,7 +11,7 @@ public static partial class Scenes
 	public const string CaseMap = "Case1/CaseMap", PathSegment = "Map/PathSegment";
 	const float MapScale = 0.25f; // the tables are in map-image pixels, the map in world units
 
-	// Case 1's places (map position; the first three are free, the rest behind the full-game gate).
+	// Case 1's places (map position; NewspaperBoy, Police and Morgue are free, the others behind the full-game gate).
 	public static readonly (string name, string title, string street, Vector2 pos)[] Places =
 	{
 		("START", "Home", "Baker Street", new Vector2(0, 0)),

@@ -134,9 +134,9 @@ public static partial class Scenes
 		C<Camera>(cam).orthographic = true;
 		cam.transform.localPosition = new Vector3(0, 0, -100);
 		MapController m = C<MapController>(g);
-		Set(m, "_timeRunNotifPercentages", new[] { 50f, 75f, 90f },
-			"_timeRunNotifTitles", new[] { "TimeRunDefaultNotif0Title", "TimeRunDefaultNotif1Title", "TimeRunDefaultNotif2Title" },
-			"_timeRunNotifTexts", new[] { "TimeRunDefaultNotif0Text", "TimeRunDefaultNotif1Text", "TimeRunDefaultNotif2Text" },
+		Set(m, "_timeRunNotifPercentages", new[] { 50f, 75f, 100f },
+			"_timeRunNotifTitles", new[] { "$TimeRunDefaultNotif0Title", "$TimeRunDefaultNotif1Title", "$TimeRunDefaultNotif2Title" },
+			"_timeRunNotifTexts", new[] { "$TimeRunDefaultNotif0Text", "$TimeRunDefaultNotif1Text", "$TimeRunDefaultNotif2Text" },
 			"doneSound", Resources.Load<AudioClip>("Sounds/Done"), "_playerIcon", icon.GetComponent<SpriteRenderer>(),
 			"_locationUnlockedSound", unlocked);
 		BuildCameraZoomPinch(g.GetComponent<CameraZoomPinch>(), cam.GetComponent<Camera>());
@@ -255,8 +255,8 @@ public static partial class Scenes
 		ImagePinchAndDrag drag = C<ImagePinchAndDrag>(mapImg.gameObject);
 		drag.minScaleFactor = 0.5f;
 		drag.maxScaleFactor = 3f;
-		drag.minLimit = new Vector2(-1024, -1024);
-		drag.maxLimit = new Vector2(1024, 1024);
+		drag.minLimit = new Vector2(0.5f, 0.5f); // shares of the image's size
+		drag.maxLimit = new Vector2(-0.5f, -0.5f);
 		Image wife = Img(mapImg.gameObject, "Wife", "Map/Wife");
 		Audio(wife.gameObject, "Sounds/WifeFound");
 		Img(g, "LightSpot", "Map/LightSpot");

@@ -14,9 +14,7 @@ public class SearchingItemInList : MonoBehaviour
 
     void updateChecked()
     {
-        // The check image is shown while the entry is unchecked and hidden once it is checked, so
-        // the flag and the visibility run opposite ways.
-        checkedImg.gameObject.SetActive(!isChecked);
+        checkedImg.gameObject.SetActive(isChecked);
     }
 
     public bool check

@@ -93,7 +93,7 @@ public class StepCounterPanel : MonoBehaviour
 
 	public bool HasAnyBooster {
 		get {
-			return _s_boosterInfo.boosterTotalRides > 0;
+			return _s_boosterInfo.boosterTotalRides > 0 || _s_boosterInfo.boosterTotalSecs > 0;
 		}
 	}
 

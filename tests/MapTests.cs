@@ -91,14 +91,16 @@ public class MapTests : MapTest
 	public void TheWayBackTakesTheReversedPath()
 	{
 		StartCase();
-		Do("tap NewspaperBoy", "click WalkButton", "walk 100", "wait 3", "click ClosePanelButton", "tap START");
-		Assert.Equal("Walk 100 steps", Text("WalkButton"));
-		Do("click WalkButton", "walk 100", "wait 0.5");
-		Vector3 icon = Host.Find("PlayerIcon").transform.position; // first down Fleet Street's last stretch: x 75, y 50 -> 0
-		Assert.Equal(75f, icon.x, 3);
-		Assert.InRange(icon.y, 1f, 49f);
-		Do("wait 2");
-		Assert.Equal("START", Map.CurrentLocation.name);
+		MeetNewspaperBoy();
+		Do("tap Police", "click WalkButton", "walk 60", "click GoButton", "click Continue", "wait 1", "walk 80", "wait 3",
+			"click ClosePanelButton", "tap NewspaperBoy"); // Police_NewspaperBoy: NewspaperBoy_Police made backwards
+		Assert.Equal("Walk 140 steps", Text("WalkButton"));
+		Do("click WalkButton", "walk 140", "wait 0.5");
+		Vector3 icon = Host.Find("PlayerIcon").transform.position; // first east along Police's street (y 62.5)
+		Assert.Equal(62.5f, icon.y, 3);
+		Assert.InRange(icon.x, -87f, -1f);
+		Do("wait 3");
+		Assert.Equal("NewspaperBoy", Map.CurrentLocation.name);
 	}
 
 	[Fact]
@@ -231,12 +233,13 @@ public class MapTests : MapTest
 	}
 
 	[Fact]
-	public void TappingTheCurrentPlaceEntersItsConversation()
+	public void TappingTheCurrentPlaceEntersItsConversationIfItHasOne()
 	{
-		StartCase(); // the intro gave START the conversation "Home"
-		Do("tap START");
+		StartCase();
+		Do("tap NewspaperBoy", "click WalkButton", "walk 100", "wait 3", "click ClosePanelButton", "tap NewspaperBoy");
 		Assert.Equal("Reached", Text("StepsMessageText"));
-		Do("click EnterButton");
-		Assert.Contains("Back home.", Commands.Show());
+		Do("click EnterButton", "click Here's a penny for your trouble.", "click Continue", "wait 1", "tap NewspaperBoy");
+		Assert.Null(Map.DestinationLocation); // conversation_for_NewspaperBoy is 0 now
+		Assert.Null(Host.Find("StepCounterPanel"));
 	}
 }

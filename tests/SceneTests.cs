@@ -191,8 +191,8 @@ public class SceneTests : GameTest
 		Do("wait 7");
 		Assert.False(amber.activeInHierarchy);
 
-		Assert.True(Play.Up("Tutorial_MapOpened"));
+		Assert.True(Play.Up("Tutorial_MapOpened(Clone)"));
 		Do("click TutorialCloseButton");
-		Assert.False(Play.Up("Tutorial_MapOpened"));
+		Assert.False(Play.Up("Tutorial_MapOpened(Clone)"));
 	}
 }

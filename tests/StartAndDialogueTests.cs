@@ -14,6 +14,7 @@ using Xunit;
 
 public abstract class StoryTest : GameTest
 {
+	protected StoryTest(bool realTime = false) : base(realTime) { }
 	protected static bool Up(string name) { return Host.Find(name) != null; }
 	protected static string Label(string button) { return Host.Find(button).GetComponentInChildren<Text>().text; }
 	protected static string Texts() { return string.Join(" | ", Host.ActiveTexts()); }
@@ -104,7 +105,8 @@ public class StartAndDialogueTests : StoryTest
 		Assert.Equal("Continue sample", Label("ContinueButton"));
 		Assert.Equal("Restart sample", Label("NewCaseButton"));
 		StoreStandIn.SucceedNextPurchase();
-		Do("click UnlockFullGameButton", "answer " + NativeDialogPlugin.Open.okButton, "wait 1");
+		Do("click UnlockFullGameButton");
+		Do("answer " + NativeDialogPlugin.Open.okButton, "wait 1"); // the price
 		Assert.False(Up("UnlockFullGameButton"));
 		Assert.Equal("Continue", Label("ContinueButton"));
 		Assert.Equal("Restart case", Label("NewCaseButton"));
@@ -113,9 +115,9 @@ public class StartAndDialogueTests : StoryTest
 	[Fact]
 	public void StartButtonLoadsMainSceneThenActs()
 	{
-		Do("click CreditsButton");
+		Host.Click("CreditsButton");
 		Assert.True(Up("LoadingScreen") && !Up("ButtonsPanel"));
-		Assert.Null(GameController.Instance);
+		Assert.True(GameController.Instance == null);
 		Do("wait 1");
 		Assert.NotNull(GameController.Instance);
 		Assert.True(Up("CreditsScreen") && Up("ButtonsPanel") && !Up("LoadingScreen"));
@@ -132,8 +134,9 @@ public class StartAndDialogueTests : StoryTest
 		Assert.Equal("", Host.Find("CasePriceText").GetComponent<Text>().text);
 		Do("click CaseSelectedBackButton");
 		Assert.True(Up("CaseButton_1") && Up("CaseButton_2") && Up("CaseButton_4") && !Up("CaseButton_3"));
-		Assert.True(Host.Find("CaseButton_1").transform.Find("Installed").gameObject.activeSelf);
-		Assert.False(Host.Find("CaseButton_2").transform.Find("Installed").gameObject.activeSelf);
+		Transform list = Host.Find("CaseButtons").transform;
+		Assert.True(list.Find("CaseButton_1/Installed").gameObject.activeSelf);
+		Assert.False(list.Find("CaseButton_2/Installed").gameObject.activeSelf);
 		Do("click CaseButton_2");
 		Assert.Equal("The Harbour", Host.Find("CaseTitleText").GetComponent<Text>().text);
 		Assert.Equal("€ 3.99", Host.Find("CasePriceText").GetComponent<Text>().text);
@@ -192,12 +195,10 @@ public class StartAndDialogueTests : StoryTest
 	{
 		NewCase();
 		SceneController sc = SceneController.Instance;
-		Assert.True(sc.imageNarrativeSkin.activeSelf && !sc.regularSkin.activeSelf);
 		Assert.True(sc.parallaxImage.gameObject.activeSelf); // intro has a parallax layer
 		Assert.True(Up("SkipIntroButton"));
 		Assert.Equal("intro", sc.GetComponent<AudioSource>().clip.name);
 		Do("click ContinueButton", "click ContinueButton");
-		Assert.True(sc.regularSkin.activeSelf && !sc.imageNarrativeSkin.activeSelf);
 		Assert.True(sc.backImage.gameObject.activeSelf && sc.backImage.sprite != null);
 		Do("click Glad to help, Inspector.", "wait 1");
 		Assert.Equal(1, Var("Gray_Favour"));
@@ -208,6 +209,31 @@ public class StartAndDialogueTests : StoryTest
 		GameController.Instance.GoToConversation(11, -1f); // Gray again: his face shows the favour
 		Do("wait 1");
 		Assert.True(sc.backExpression.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void FavourBarShowsAfterChoiceInChat()
+	{
+		NewCase();
+		GameController.Instance.GoToConversation(10, -1f);
+		Do("wait 1");
+		Assert.False(Up("NPCStatusBar"));
+		Do("click Here's a penny for your trouble.", "wait 1");
+		Assert.Equal(1, Var("Billy_Favour"));
+		Assert.True(Up("NPCStatusBar"));
+		Assert.Equal(new Color(174f / 255, 213f / 255, 129f / 255, 1f), Host.Find("NPCStatusBar").GetComponent<RawImage>().color);
+	}
+
+	[Theory]
+	[InlineData(1, "ImageNarrativeSkin")] // narrative over its image ("_intro")
+	[InlineData(2, "NarrativeSkin")]      // narrative without an image
+	[InlineData(3, "RegularSkin")]
+	[InlineData(31, "ImageNarrativeSkin")] // "inspect" keeps the skin it finds (the intro's)
+	public void SkinFollowsConversationType(int conversation, string skin)
+	{
+		Conversation(conversation);
+		foreach (string s in new[] { "ImageNarrativeSkin", "NarrativeSkin", "RegularSkin" })
+			Assert.Equal(s == skin, Up(s));
 	}
 
 	[Fact]
@@ -237,6 +263,12 @@ public class StartAndDialogueTests : StoryTest
 		NewCase();
 		Assert.Contains("London, Herbst 1888. Nebel.", Texts());
 	}
+}
+
+// The back button spaces presses by the clock, so these run in real time.
+public class BackButtonTests : StoryTest
+{
+	public BackButtonTests() : base(realTime: true) { }
 
 	[Fact]
 	public void EscapePressesOnlyFrontmostBackButton()

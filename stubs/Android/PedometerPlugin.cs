@@ -15,7 +15,7 @@ namespace com.jallelio.androidplugins
 		static DateTime _startTime;
 		static readonly List<int> _instants = new List<int>();
 		static PedometerRunner _runner;
-		static PedometerPlugin() { Host.OnReset += () => { _callback = null; _counting = false; _steps = 0; _stepToCallback = -1; _instants.Clear(); _runner = null; }; }
+		static PedometerPlugin() { Host.OnReset += () => { _counting = false; _steps = 0; _stepToCallback = -1; _instants.Clear(); _runner = null; }; }
 
 		// Host: the player walked n steps (counted only while the pedometer counts).
 		public static void FeedSteps(int n)
