@@ -8,7 +8,7 @@ using UnityEngine.XR.iOS;
 
 public static partial class Scenes
 {
-	public const string CaseMap = "Case1/CaseMap", PathSegment = "Map/PathSegment";
+	public const string CaseMap = "Case1/CaseMap", PathSegment = "Map/PathSegment", House = "Case1/hog/House";
 	const float MapScale = 0.25f; // the tables are in map-image pixels, the map in world units
 
 	// Case 1's places (map position; NewspaperBoy, Police and Morgue are free, the others behind the full-game gate).
@@ -51,6 +51,7 @@ public static partial class Scenes
 	{
 		Host.RegisterPrefab(PathSegment, () => { GameObject g = Go("PathSegment"); C<LineRenderer>(g).positionCount = 2; return g; });
 		Host.RegisterPrefab(CaseMap, BuildCaseMap);
+		Host.RegisterPrefab(House, () => { GameObject g = Go("House"); C<MeshRenderer>(g); return g; });
 		foreach (string h in HogScenes)
 		{
 			string hog = h;
@@ -182,6 +183,10 @@ public static partial class Scenes
 		drawer.OnClick = new UnityEngine.Events.UnityEvent();
 		drawer.OnPositiveClick = new UnityEngine.Events.UnityEvent();
 		drawer.OnNegativeClick = new UnityEngine.Events.UnityEvent();
+		AnimatorMediator relay = C<AnimatorMediator>(drawer.gameObject); // the drawer's clicks set its animator's triggers
+		relay.animator = C<Animator>(drawer.gameObject);
+		drawer.OnNegativeClick.AddPersistentListener(relay, "SetTrigger", "Open");
+		drawer.OnPositiveClick.AddPersistentListener(relay, "SetTrigger", "Close");
 		ss.UICanvas = cv;
 		ss.InfoText = Txt(root, "InfoText", "Find the hidden evidence", null, false);
 		ss.InteractableObjects = new[] { drawer };
@@ -208,6 +213,14 @@ public static partial class Scenes
 		camGo.transform.localRotation = Quaternion.Euler(30, 0, 0);
 		Camera cam = C<Camera>(camGo);
 		PostProcessingBehaviour tint = C<PostProcessingBehaviour>(camGo);
+		// The camera follows its rig smoothly, looking at the floor; one finger pans the rig; houses stand around.
+		GameObject rig = Go("CameraRig", root);
+		rig.transform.localPosition = camGo.transform.localPosition;
+		C<MoveToPoint>(rig);
+		GameObject look = Go("LookAt", rig);
+		look.transform.localPosition = new Vector3(0, -1.5f, 1.5f * Mathf.Sqrt(3));
+		Set(C<DampenCameraMovement>(camGo), "target", rig.transform, "lookAt", look.transform);
+		Set(C<CreateHouses>(root), "housePrefab", Resources.Load<GameObject>(House).transform, "worldSize", 20f, "count", 20);
 		GameObject hit = Go("HitCubeParent", root);
 		ARKitSpawnCube cube = C<ARKitSpawnCube>(hit);
 		GameObject planes = Go("PlaneGenerator", root);
@@ -224,9 +237,14 @@ public static partial class Scenes
 			C<MeshRenderer>(it);
 			C<BoxCollider>(it);
 			C<Rigidbody>(it);
+			Set(C<FloatingTransform>(it), "DisableOnAwake", false, "UpAmplitude", 5f, "UpSpeed", 2f);
 			SearchingItem si = C<SearchingItem>(it);
 			si.id = HogItems[i].id + HogIdOffset(name);
 			si.evidencePickupObject = picks[i] = Go(HogItems[i].name + "Pickup", spot.gameObject, false);
+			C<BoxCollider>(picks[i]); // the spotlight sizes the copy by it
+			if (i < HogItems.Length - 1)
+				continue;
+			// The item only the blue light shows: once found, the light stops swapping.
 			HideObjectOnClick hide = C<HideObjectOnClick>(it);
 			hide.objectsToHide = new Renderer[] { it.GetComponent<MeshRenderer>() };
 			hide.evidenceSwith = light;
@@ -239,6 +257,10 @@ public static partial class Scenes
 		ds.doorOpenSound = Audio(door, "Sounds/DoorOpen");
 		ds.doorCloseSound = Audio(Go("DoorClose", door), "Sounds/DoorClose");
 		ds.timerAndClickCounter = timer;
+		GameObject cabinet = Go("Cabinet", scene);
+		C<BoxCollider>(cabinet);
+		Set(C<AnimationTriggerOnClick>(cabinet), "animator", C<Animator>(cabinet), "onEndAnimation", C<Animator>(Go("CabinetContent", cabinet)),
+			"timerAndClickCounter", timer, "soundOnStart", Audio(cabinet, "Sounds/DoorOpen"));
 
 		ARKitSceneSpawnOnTouch spawn = C<ARKitSceneSpawnOnTouch>(root);
 		spawn.scene = scene;
@@ -266,6 +288,7 @@ public static partial class Scenes
 		{
 			GameObject u = uis[i];
 			pick._info[i] = Txt(u, "InfoText", "Move the phone to find a surface");
+			Set(C<FadeAnimation>(pick._info[i].gameObject), "textMode", true, "activate", true, "screenDuration", 3f, "prefab", pick._info[i].gameObject);
 			pick._arkitSpawn1[i] = Txt(u, "ScanExplanation", "Scanning the floor...").gameObject;
 			pick._arkitSpawn2[i] = Txt(u, "TapToPlace", "Tap to place the scene", null, false).gameObject;
 			GameObject pos = pick._positioning[i] = UI("Positioning", u, false);

@@ -32,6 +32,7 @@ public static partial class Scenes
 			GameObject cl = Go("Cloud" + i, mc.clouds);
 			C<SpriteRenderer>(cl).sprite = Spr("Map/Cloud", 256, 128, 4);
 			cl.transform.localPosition = new Vector3(-150 + 100 * i, 75 - 50 * i, -10);
+			C<Billboard>(cl).TargetTransform = map.transform.Find("MapCamera"); // the clouds face the map camera
 		}
 
 		GameObject guiRoot = UI("GUIRoot", null, false);
@@ -133,6 +134,9 @@ public static partial class Scenes
 		GameObject cam = Go("MapCamera", g);
 		C<Camera>(cam).orthographic = true;
 		cam.transform.localPosition = new Vector3(0, 0, -100);
+		GameObject wheel = Go("CabWheel", icon); // the cab's wheel: the arrow keys spin it, its blur follows the spin
+		C<Rigidbody>(wheel);
+		Set(C<ExampleWheelController>(wheel), "acceleration", 50f, "motionVectorRenderer", C<MeshRenderer>(wheel));
 		MapController m = C<MapController>(g);
 		Set(m, "_timeRunNotifPercentages", new[] { 50f, 75f, 100f },
 			"_timeRunNotifTitles", new[] { "$TimeRunDefaultNotif0Title", "$TimeRunDefaultNotif1Title", "$TimeRunDefaultNotif2Title" },
@@ -169,9 +173,10 @@ public static partial class Scenes
 		GameObject skip = Btn(root, "SkipIntroButton", l, "GC_SkipIntro", null, "Skip intro", null, false).gameObject;
 
 		GameObject notifArea = UI("NotificationArea", root);
-		notifArea.GetComponent<RectTransform>().sizeDelta = new Vector2(tablet ? 1536 : 1080, 160);
+		notifArea.GetComponent<RectTransform>().sizeDelta = new Vector2(tablet ? 1536 : 1080, 0);
 		Button notif = Btn(notifArea, "InGameNotification", gui, "OnNotificationTapped", null, "", null, false);
 		notif.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 120);
+		Set(C<StretchToFitChild>(notifArea), "_target", notif.GetComponent<RectTransform>(), "TopPadding", 20f, "BottomPadding", 20f);
 		Text notifText = notif.transform.Find("Label").GetComponent<Text>();
 		notifText.gameObject.name = "NotificationText";
 		GameObject check = Img(notif.gameObject, "CheckedMark", "UI/CheckMark", false).gameObject;
@@ -198,6 +203,7 @@ public static partial class Scenes
 		GameObject four = UI("FourButtonPanel", panel);
 		Button walk = Btn(four, "WalkButton", s, "ShowPanel", 1, "Walk");
 		Button wait = Btn(four, "WaitButton", s, "ShowPanel", 2, "Wait");
+		Btn(four, "RideButton", s, "ShowPanel", 3, "Ride");
 		GameObject action = UI("ActionPanel", panel, false);
 		GameObject radial = UI("RadialPanel", action);
 		UICircle radialGauge = Add<UICircle>("RadialGauge", radial);
@@ -230,7 +236,14 @@ public static partial class Scenes
 		GameObject free = UI("FreeRidesScreen", g, false);
 		Txt(free, "FreeRidesText", "Share the story to get a free ride");
 		Btn(free, "ShareButton", _facebook, "Share", null, "Share");
-		Back(free, "FreeRidesCloseButton", s, "CloseBoosterShop");
+		Btn(shop, "FreeRidesButton", free, "SetActive", true, "Free rides");
+		// The close button shows its pressed sprite, then closes.
+		Button freeClose = Back(free, "FreeRidesCloseButton", null, null);
+		ButtonSpriteToggle toggle = C<ButtonSpriteToggle>(freeClose.gameObject);
+		toggle.OffStateImg = Img(freeClose.gameObject, "OffState").gameObject;
+		toggle.OnStateImg = Img(freeClose.gameObject, "OnState", null, false).gameObject;
+		(toggle.OnClick = new UnityEngine.Events.UnityEvent()).AddPersistentListener(s, "CloseBoosterShop");
+		On(freeClose, toggle, "OnButtonPress");
 
 		Set(s, "_panel", panel, "_fourBtnPanel", four, "_waitXMinutesButton", wait, "_waitXMinutesButtonText", Lbl(wait),
 			"_walkXStepsButtonText", Lbl(walk), "_actionPanel", action, "_radialPanel", radial,

@@ -526,6 +526,7 @@ public class StartScreen : MonoBehaviour
 		if(!_showCrashReports)
 			return;
 		
+		GUITools.SetFontSizes();
 		var reports = CrashReport.reports;
 		GUILayout.Label("Crash reports:");
 		foreach (var report in reports) {

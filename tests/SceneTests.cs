@@ -66,6 +66,8 @@ public class SceneTests : GameTest
 		Assert.Equal(ScreenID.Evidence, GUIController.Instance.CurrentScreenID);
 		Assert.False(Play.Row("Butcher's receipt").check);
 
+		Do("click Drawer", "click Drawer"); // its clicks reach its animator through the relay
+		Assert.Equal(new[] { "Open", "Close" }, Host.Find("Drawer").GetComponent<Animator>().Triggers);
 		Do("click Evidence2");
 		Assert.Equal("success", Play.Evidence(2));
 		Assert.True(Play.Row("Butcher's receipt").check);
@@ -177,11 +179,14 @@ public class SceneTests : GameTest
 		Assert.True(Play.Up("CaseReportScreen"));
 	}
 
-	// The helpers the scenes use: clouds drift with the wind inside the map, a new place's amber glows out,
-	// a tutorial's close button toggles it off, the booster count is placed by OffsetCharacter.
+	// The helpers the scenes use: the loading icon turns, clouds drift with the wind inside the map, a new place's amber
+	// glows out, a tutorial's close button toggles it off, the clouds face the camera, the cab wheel spins with
+	// its blur, the notification area fits its notification, the shop's free rides screen and its close button's sprite.
 	[Fact]
 	public void SceneHelpers_AsTheScenesUseThem()
 	{
+		Do("click NewCaseButton");
+		Assert.NotEqual(0f, Host.Find("LoadingIcon").transform.localEulerAngles.z);
 		Play.StartCase();
 		Vector3 cloud = Host.FindAny("Cloud1").transform.position;
 		Do("wait 1");
@@ -194,5 +199,53 @@ public class SceneTests : GameTest
 		Assert.True(Play.Up("Tutorial_MapOpened(Clone)"));
 		Do("click TutorialCloseButton");
 		Assert.False(Play.Up("Tutorial_MapOpened(Clone)"));
+
+		Transform cl = Host.FindAny("Cloud1").transform, cam = Host.Find("MapCamera").transform;
+		Host.Drag(new Vector2(540, 960), new Vector2(200, 600));
+		Assert.True(Vector3.Angle(cl.position - cam.position, cl.forward) < 1f);
+		Assert.NotEqual(Quaternion.identity, cl.rotation);
+
+		Host.HoldKey(KeyCode.UpArrow, true);
+		Do("wait 0.5");
+		Host.HoldKey(KeyCode.UpArrow, false);
+		Rigidbody wheel = Host.Find("CabWheel").GetComponent<Rigidbody>();
+		float blur = wheel.GetComponent<MeshRenderer>().material.GetFloat("_MotionAmount");
+		Assert.True(blur > 0.1f && wheel.angularVelocity.magnitude > 10, "blur " + blur);
+
+		Assert.Equal(160f, Host.FindAny("NotificationArea").GetComponent<RectTransform>().sizeDelta.y);
+
+		Do("tap NewspaperBoy", "wait 0.5", "click BuyBoosterButton", "click FreeRidesButton");
+		Assert.True(Play.Up("ShareButton"));
+		Do("click FreeRidesCloseButton");
+		Assert.True(Play.Up("OnState") && !Play.Up("OffState") && Play.Up("FreeRidesScreen"));
+		Do("wait 0.5");
+		Assert.False(Play.Up("FreeRidesScreen"));
+	}
+
+	// In the AR round: the hint fades in and out, houses stand around, the evidence floats, the cabinet opens on a click,
+	// and the camera follows its rig smoothly when a finger pans it.
+	[Fact]
+	public void ArSceneHelpers_AsTheRoundUsesThem()
+	{
+		Play.MorgueHog(ar: true);
+		Text info = Host.Find("InfoText").GetComponent<Text>();
+		Do("wait 1");
+		Assert.Equal(1f, info.color.a, 2);
+		Do("wait 5", "tap screen");
+		Assert.Equal(0f, info.color.a, 2);
+		Assert.Equal(20, Object.FindObjectsOfType<MeshRenderer>().Count(r => r.name == "House(Clone)"));
+		Transform item = Host.Find("Evidence1").transform;
+		float y = item.localPosition.y;
+		Do("wait 0.3");
+		Assert.NotEqual(y, item.localPosition.y);
+
+		Do("click StartHogButton", "click Cabinet");
+		Assert.Equal("Open", Host.Find("Cabinet").GetComponent<Animator>().Triggers.Single());
+		Transform cam = Host.Find("ARCamera").transform, rig = Host.Find("CameraRig").transform;
+		Vector3 from = cam.position;
+		Host.Drag(new Vector2(540, 960), new Vector2(540, 1060));
+		Assert.NotEqual(from, rig.position);
+		Do("wait 3");
+		Assert.True(Vector3.Distance(cam.position, rig.position) < 0.01f && cam.position != from);
 	}
 }
