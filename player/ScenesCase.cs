@@ -32,14 +32,20 @@ public static partial class Scenes
 		("START_Morgue", new[] { new Vector2(0, 0), new Vector2(400, 0), new Vector2(400, -300) }),
 		("Morgue_CrimeScene", new[] { new Vector2(400, -300), new Vector2(400, -350), new Vector2(-300, -350) }),
 		("Police_Church", new[] { new Vector2(-350, 250), new Vector2(-700, 250), new Vector2(-700, 500) }),
+		(Detour, new[] { new Vector2(180, 0), new Vector2(180, -300), new Vector2(400, -300) }),
 	};
 
-	// Encounters: conversation id, text term, the path and share of it where it happens (while Lua encounter_<name> is true).
-	public static readonly (string name, int conversationID, string text, string path, float at)[] Encounters =
+	// Overseen's timed detour: after the butcher by the back streets, as long as the rest of Police_Morgue; in time
+	// (3 minutes) Doctor Hale is glad of the haste. Not named ORIGIN_DEST, so no place offers it.
+	public const string Detour = "Police_Morgue_Detour";
+
+	// Encounters: conversation id, text term, the path and share of it where it happens (while Lua encounter_<name> is true),
+	// the timed path it sends the player on.
+	public static readonly (string name, int conversationID, string text, string path, float at, string detour)[] Encounters =
 	{
-		("Chase", 30, "$Encounter_c1_Chase", "START_Police", 0.5f),
-		("Graffity", 31, "$Encounter_c1_Graffity", "NewspaperBoy_Police", 0.4f),
-		("Overseen", 32, "$Encounter_c1_Overseen", "Police_Morgue", 0.6f),
+		("Chase", 30, "$Encounter_c1_Chase", "START_Police", 0.5f, ""),
+		("Graffity", 31, "$Encounter_c1_Graffity", "NewspaperBoy_Police", 0.4f, ""),
+		("Overseen", 32, "$Encounter_c1_Overseen", "Police_Morgue", 0.6f, Detour),
 	};
 
 	public static readonly string[] HogScenes = { "CrimeScene", "Morgue" };
@@ -120,6 +126,7 @@ public static partial class Scenes
 			MapPath mp = C<MapPath>(Go(p.name, paths));
 			mp.linePositions = new Vector3[p.points.Length];
 			for (int i = 0; i < p.points.Length; i++) mp.linePositions[i] = p.points[i] * MapScale;
+			if (p.name == Detour) { mp.timeLimit = 180; mp.luaScript = "Variable[\"Hale_Favour\"] = Variable[\"Hale_Favour\"] + 1"; }
 			// One segment per straight run, named by its ends as the editor names them (shared runs share a name).
 			for (int i = 0; i + 1 < p.points.Length; i++)
 			{
@@ -142,7 +149,7 @@ public static partial class Scenes
 			enc.conversationID = e.conversationID;
 			enc.text = e.text;
 			enc.notOnBooster = false;
-			enc.timedPathToActive = string.Empty;
+			enc.timedPathToActive = e.detour;
 		}
 		return root;
 	}
@@ -231,6 +238,7 @@ public static partial class Scenes
 		C<SetToTransperant>(ghost);
 		GameObject lightOff = Go("LightOffObjects", scene), lightOn = Go("LightOnObjects", scene, false);
 		GameObject[] picks = new GameObject[HogItems.Length];
+		GameObject pickups = Go("PickupTemplates", spot.gameObject, false); // active templates: the spotlight shows an active copy
 		for (int i = 0; i < HogItems.Length; i++)
 		{
 			GameObject it = Go(HogItems[i].name, i == HogItems.Length - 1 ? lightOn : lightOff);
@@ -240,7 +248,7 @@ public static partial class Scenes
 			Set(C<FloatingTransform>(it), "DisableOnAwake", false, "UpAmplitude", 5f, "UpSpeed", 2f);
 			SearchingItem si = C<SearchingItem>(it);
 			si.id = HogItems[i].id + HogIdOffset(name);
-			si.evidencePickupObject = picks[i] = Go(HogItems[i].name + "Pickup", spot.gameObject, false);
+			si.evidencePickupObject = picks[i] = Go(HogItems[i].name + "Pickup", pickups);
 			C<BoxCollider>(picks[i]); // the spotlight sizes the copy by it
 			if (i < HogItems.Length - 1)
 				continue;

@@ -8,16 +8,10 @@ using Xunit;
 using Object = UnityEngine.Object;
 using SentEvent = UnityEngine.Analytics.Analytics.Event;
 
-// Shared steps of the map tests: case 1 started with the intro skipped, the player on the map at START.
+// Shared steps of the map tests.
 public abstract class MapTest : GameTest
 {
 	protected static MapController Map { get { return MapController.Instance; } }
-
-	protected static void StartCase()
-	{
-		Do("click NewCaseButton", "wait 3", "click BuyStartButton", "type NameInputField Anna", "click NextButton",
-			"click Skip intro", "click Continue", "wait 1");
-	}
 
 	// Walks to the newspaper boy and talks to him: Police opens, and the Graffity encounter waits on NewspaperBoy_Police
 	// (140 steps, the encounter at 40 %: step 56).
@@ -25,20 +19,6 @@ public abstract class MapTest : GameTest
 	{
 		Do("tap NewspaperBoy", "click WalkButton", "walk 100", "wait 3", "click EnterButton",
 			"click Here's a penny for your trouble.", "click Continue", "wait 1");
-	}
-
-	// The app closed and opened again: the same data folder, a fresh engine.
-	protected static void Restart()
-	{
-		Host.Reset();
-		Scenes.Start();
-		Host.Step(3);
-	}
-
-	protected static string Text(string name)
-	{
-		GameObject g = Host.Find(name);
-		return g == null ? null : g.GetComponentInChildren<Text>().text;
 	}
 
 	protected static SentEvent Event(string name)
@@ -196,26 +176,27 @@ public class MapTests : MapTest
 	{
 		StartCase();
 		MeetNewspaperBoy();
-		// Case 1's encounters lead to no detour: here Graffity sends the player on a 2 s path with a completion script.
-		MapPath detour = Map.GetComponentsInChildren<MapPath>(true).First(p => p.name == "Police_Church");
-		detour.timeLimit = 2;
-		detour.luaScript = "Variable[\"detourDone\"] = true";
-		Map.GetComponentsInChildren<Encounter>(true).First(e => e.conversationID == 31).timedPathToActive = detour.name;
-		Do("tap Police", "click WalkButton", "walk 60", "click GoButton", "click Continue", "wait 0.5");
+		// Gray sends the player to the morgue (Police_Morgue, 260 steps); at step 156 the butcher is seen and followed
+		// by the back streets, within the detour's time.
+		Do("tap Police", "click WalkButton", "walk 60", "click GoButton", "click Continue", "wait 1", "walk 80", "wait 3",
+			"click EnterButton", "click Continue", "click Continue", "wait 1");
+		MapPath detour = Map.GetComponentsInChildren<MapPath>(true).First(p => p.name == Scenes.Detour);
+		if (!inTime) detour.timeLimit = 2; // seconds
+		Do("tap Morgue", "click WalkButton", "walk 156", "click GoButton", "click Continue", "wait 0.5");
 		Assert.Equal(detour, Map.CurrentPath);
-		Assert.Equal("1 minutes left", Text("SubMessageText"));
+		Assert.Equal(inTime ? "3 minutes left" : "1 minutes left", Text("SubMessageText"));
 		if (inTime)
 		{
-			Do("walk 80", "wait 3");
-			Assert.True(DialogueLua.GetVariable("detourDone").AsBool);
-			Assert.Equal("Police", Map.CurrentLocation.name);
+			Do("walk 104", "wait 5"); // the icon goes the 260 steps in 4 s
+			Assert.Equal(1, Var("Hale_Favour"));
+			Assert.Equal("Morgue", Map.CurrentLocation.name);
 			return;
 		}
 		Host.RealTime = true;
 		Do("wait 2");
 		Assert.Equal("Time out", Dialog);
-		Assert.Equal("NewspaperBoy_Police", Map.CurrentPath.name);
-		Assert.Equal(60, Map.AvailableSteps); // the detour's failure keeps the way walked
+		Assert.Equal("Police_Morgue", Map.CurrentPath.name);
+		Assert.Equal(156, Map.AvailableSteps); // the detour's failure keeps the way walked
 	}
 
 	// ---- rules ----

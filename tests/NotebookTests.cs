@@ -20,7 +20,7 @@ public class NotebookTests : StoryTest
 
 	static void Swipe(float dx) { Host.Drag(Host.Find("NotebookScroll"), new Vector2(dx, 0)); Do("wait 1.2"); }
 
-	static string Notification() { return Up("InGameNotification") ? Host.Find("NotificationText").GetComponent<Text>().text : null; }
+	static string Notification() { return Up("InGameNotification") ? Text("NotificationText") : null; }
 
 	[Fact]
 	public void TasksShowQueuedNotificationsAndOpenNotebook()
@@ -64,7 +64,7 @@ public class NotebookTests : StoryTest
 		Assert.Equal(ScreenID.Notebook, Screen());
 		Assert.Equal(0, Page());
 		Tap(Item(NotebookItemTypes.TODO, 1));
-		Assert.Equal("Ask the newspaper boy on Fleet Street what he saw.", Host.Find("DetailsTitle").GetComponent<Text>().text);
+		Assert.Equal("Ask the newspaper boy on Fleet Street what he saw.", Text("DetailsTitle"));
 		Do("click DetailsCloseButton");
 		Swipe(-300);
 		Assert.Equal(1, Page());
@@ -74,8 +74,8 @@ public class NotebookTests : StoryTest
 		Swipe(20); // too short: snaps back
 		Assert.Equal(2, Page());
 		Tap(Item(NotebookItemTypes.PROFILE, 3));
-		Assert.Equal("Inspector Gray", Host.Find("DetailsTitle").GetComponent<Text>().text);
-		Assert.StartsWith("A tired inspector", Host.Find("DetailsProfileText").GetComponent<Text>().text);
+		Assert.Equal("Inspector Gray", Text("DetailsTitle"));
+		Assert.StartsWith("A tired inspector", Text("DetailsProfileText"));
 		Assert.True(Up("ProfileImage") && !Up("EvidenceImage"));
 		Do("click DetailsCloseButton", "click NotebookCloseButton");
 		Assert.Equal(ScreenID.DialogueScene, Screen()); // back where it was opened
@@ -107,7 +107,7 @@ public class NotebookTests : StoryTest
 		Do("click Show him a piece of evidence.", "wait 1");
 		Swipe(-300);
 		Use(NotebookItemTypes.PROFILE, 3);
-		Assert.Equal("You can't use this here.", Host.Find("MessageText").GetComponent<Text>().text);
+		Assert.Equal("You can't use this here.", Text("MessageText"));
 		Assert.Equal(ScreenID.Notebook, Screen());
 		Assert.Equal(0, Var("chooseEvidence"));
 		Do("click MessageOkButton");

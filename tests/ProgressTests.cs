@@ -72,20 +72,12 @@ public class ProgressTests : MapTest
 
 	// ---- job 12: find-the-wife minigame ----
 
-	// No button of the step counter panel opens panel 3 yet (reported): the test calls the handler such a button calls.
-	static void OpenMinigame()
-	{
-		Do("tap NewspaperBoy");
-		GUIController.Instance.SCounterPanel.ShowPanel(MapController.BY_ENCOUNTER);
-		Host.Step(3);
-	}
-
 	[Fact]
 	public void FindingTheWifeGivesAFreeRideThatFinishesThePath()
 	{
 		StartCase();
-		OpenMinigame();
-		Assert.Equal(1, DialogueLua.GetVariable("minigamePlayCounter").AsInt);
+		Do("tap NewspaperBoy", "click RideButton"); // without a booster the ride button opens the search
+		Assert.Equal(1, Var("minigamePlayCounter"));
 		Transform wife = Host.Find("Wife").transform, map = Host.Find("MinigameMap").transform;
 		Host.Drag(map.gameObject, map.position - wife.position); // she comes into the light spot in the middle
 		Host.Step(3);
@@ -100,7 +92,7 @@ public class ProgressTests : MapTest
 	public void CancellingTheSearchAsksFirst()
 	{
 		StartCase();
-		OpenMinigame();
+		Do("tap NewspaperBoy", "click RideButton");
 		Do("click MinigameButton");
 		Assert.Equal("Stop the search?", NativeDialogPlugin.Open.message);
 		Do("answer No");
@@ -145,7 +137,7 @@ public class ProgressTests : MapTest
 		Do("click ContinueButton", "wait 3");
 		Assert.Equal("NewspaperBoy", Map.CurrentLocation.name);
 		Assert.Contains("Places: START, NewspaperBoy, Police\n", Commands.Show());
-		Assert.Equal(11, DialogueLua.GetVariable("conversation_for_Police").AsInt);
+		Assert.Equal(11, Var("conversation_for_Police"));
 	}
 
 	[Fact]

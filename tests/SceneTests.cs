@@ -5,20 +5,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The player's way into a case: a new case, a name, the intro skipped, then the map.
+// Steps and readers of the scene tests: places opened by Lua, entering a place, evidence, analytics, the hidden items list.
 public static class Play
 {
-	// lua runs in the intro's last line, as the story sets up places and tasks there.
-	public static void StartCase(string lua = null)
-	{
-		Commands.Execute("click NewCaseButton");
-		Commands.Execute("wait 3");
-		foreach (string l in new[] { "click BuyStartButton", "type NameInputField Anna", "click NextButton", "click SkipIntroButton" })
-			Commands.Execute(l);
-		if (lua != null) Lua.Run(lua);
-		Commands.Execute("click Continue");
-	}
-
 	public static string Opens(string place, int conversation)
 	{
 		return "Variable[\"available_" + place + "\"] = true; Variable[\"conversation_for_" + place + "\"] = " + conversation + "; ";
@@ -31,17 +20,6 @@ public static class Play
 			Commands.Execute(l);
 	}
 
-	// The morgue's hidden-object scene, after its conversation; ar plays it as a device with ARKit does.
-	public static void MorgueHog(bool ar = false)
-	{
-		StartCase(Opens("Morgue", 12));
-		if (ar) typeof(GUIController).GetProperty("SceneMode").SetValue(GUIController.Instance, SceneModeEnum.Only3D);
-		Enter("Morgue", 140);
-		Commands.Execute("click Thank you, Doctor.");
-	}
-
-	public static bool Up(string name) { return Host.Find(name) != null; }
-	public static string Text(string name) { return Host.Find(name).GetComponent<Text>().text; }
 	public static string Evidence(int id) { return DialogueLua.GetQuestField("case1evidence", "Entry " + id + " State").AsString; }
 
 	public static System.Collections.Generic.Dictionary<string, object> Event(string name)
@@ -59,10 +37,19 @@ public static class Play
 
 public class SceneTests : GameTest
 {
+	// The morgue's hidden-object scene, after its conversation; ar plays it as a device with ARKit does.
+	static void MorgueHog(bool ar = false)
+	{
+		StartCase(Play.Opens("Morgue", 12));
+		if (ar) typeof(GUIController).GetProperty("SceneMode").SetValue(GUIController.Instance, SceneModeEnum.Only3D);
+		Play.Enter("Morgue", 140);
+		Do("click Thank you, Doctor.");
+	}
+
 	[Fact]
 	public void Hog2D_ListMarksFoundItems_RestartKeepsThem_AllFoundLeadsOn()
 	{
-		Play.MorgueHog();
+		MorgueHog();
 		Assert.Equal(ScreenID.Evidence, GUIController.Instance.CurrentScreenID);
 		Assert.False(Play.Row("Butcher's receipt").check);
 
@@ -76,7 +63,7 @@ public class SceneTests : GameTest
 
 		Do("click RestartSceneButton");
 		Assert.True(Play.Row("Butcher's receipt").check);
-		Assert.False(Play.Up("Evidence2"));
+		Assert.False(Up("Evidence2"));
 
 		Do("click Evidence1", "click Evidence3", "wait 1.5");
 		Assert.Equal(ScreenID.DialogueScene, GUIController.Instance.CurrentScreenID);
@@ -87,22 +74,22 @@ public class SceneTests : GameTest
 	[Fact]
 	public void ArRound_ScanPlaceCountLightSpotlightAndFinish()
 	{
-		Play.MorgueHog(ar: true);
-		Assert.True(Play.Up("ScanExplanation"));
-		Assert.True(Play.Up("RegularUI"));
-		Assert.False(Play.Up("iPadUI"));
+		MorgueHog(ar: true);
+		Assert.True(Up("ScanExplanation"));
+		Assert.True(Up("RegularUI"));
+		Assert.False(Up("iPadUI"));
 		Do("wait 6");
-		Assert.True(Play.Up("TapToPlace"));
+		Assert.True(Up("TapToPlace"));
 
 		Do("tap screen");
-		Assert.True(Play.Up("ARScene"));
-		Assert.False(Play.Up("TransparentScene"));
+		Assert.True(Up("ARScene"));
+		Assert.False(Up("TransparentScene"));
 		Do("click ScaleUpButton");
 		Assert.Equal(1.1f, Host.Find("ARScene").transform.localScale.x, 3);
 
 		Do("click StartHogButton", "tap screen", "tap screen");
-		Assert.True(Play.Up("RunningControls"));
-		Assert.Equal("Taps: 5/7", Play.Text("TapCounterText"));
+		Assert.True(Up("RunningControls"));
+		Assert.Equal("Taps: 5/7", Text("TapCounterText"));
 
 		Do("click Door", "wait 2.5");
 		Assert.Equal(90f, Host.Find("Door").transform.localEulerAngles.y, 1);
@@ -111,11 +98,12 @@ public class SceneTests : GameTest
 		Assert.Equal("success", Play.Evidence(1));
 		Transform rotator = Host.Find("Rotator").transform;
 		Assert.Equal(1, rotator.childCount); // the found item turns in the spotlight
+		Assert.True(rotator.GetChild(0).gameObject.activeInHierarchy); // and shows
 		Do("wait 0.2");
 		Assert.NotEqual(0f, rotator.localEulerAngles.y);
-		Assert.False(Play.Up("Evidence3"));
+		Assert.False(Up("Evidence3"));
 		Do("click LightButton");
-		Assert.True(Play.Up("Evidence3"));
+		Assert.True(Up("Evidence3"));
 		Assert.True(Host.Find("ARCamera").GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().enabled);
 		Do("click Evidence3", "wait 5.5", "click Evidence2", "wait 1.5");
 		Assert.Equal(ScreenID.DialogueScene, GUIController.Instance.CurrentScreenID);
@@ -125,42 +113,42 @@ public class SceneTests : GameTest
 	[Fact]
 	public void ArRound_TapBudgetSpentFailsAndCountsTheFailure()
 	{
-		Play.MorgueHog(ar: true);
+		MorgueHog(ar: true);
 		Do("wait 6", "tap screen", "click StartHogButton", "click Evidence1");
 		for (int i = 0; i < 7; i++) Do("tap screen");
-		Assert.True(Play.Up("FailScreen"));
-		Assert.Equal(I2.Loc.ScriptLocalization.AR_lose_clicks, Play.Text("ResultText"));
+		Assert.True(Up("FailScreen"));
+		Assert.Equal(I2.Loc.ScriptLocalization.AR_lose_clicks, Text("ResultText"));
 		Assert.NotEqual("success", Play.Evidence(1)); // found items are given back
 		Assert.Equal(1, Play.Event("HOG_FAILED_MORGUE")["amountOfFailedAttempts"]);
 		Do("click RestartHogButton");
-		Assert.True(Play.Up("ScanExplanation"));
+		Assert.True(Up("ScanExplanation"));
 	}
 
 	[Fact]
 	public void ArRound_TimeRunsOut()
 	{
-		Play.MorgueHog(ar: true);
+		MorgueHog(ar: true);
 		Do("wait 6", "tap screen");
 		Host.Find("HogCanvas").transform.parent.GetComponent<TimerAndClickCounter>().timeLimit = 1;
 		Host.RealTime = true;
 		Do("click StartHogButton", "wait 2.2");
-		Assert.True(Play.Up("FailScreen"));
-		Assert.Equal(I2.Loc.ScriptLocalization.AR_lose_time, Play.Text("ResultText"));
+		Assert.True(Up("FailScreen"));
+		Assert.Equal(I2.Loc.ScriptLocalization.AR_lose_time, Text("ResultText"));
 	}
 
 	[Fact]
 	public void CaseReport_StepsRankQuests_ThenReviewRequest()
 	{
-		Play.StartCase(Play.Opens("NewspaperBoy", 20) + "SetToDoItemAsDone(1); SetSideQuestAsDone(1)");
+		StartCase(Play.Opens("NewspaperBoy", 20) + "SetToDoItemAsDone(1); SetSideQuestAsDone(1)");
 		Play.Enter("NewspaperBoy", 100);
 		Do("click Continue", "click Continue", "wait 1");
 		Assert.Equal(ScreenID.CaseReport, GUIController.Instance.CurrentScreenID);
-		Assert.Equal("Case 1 report", Play.Text("TitleText"));
-		Assert.Equal("100", Play.Text("CaseStepsText"));
-		Assert.Equal("100/10,000", Play.Text("TotalStepsText"));
+		Assert.Equal("Case 1 report", Text("TitleText"));
+		Assert.Equal("100", Text("CaseStepsText"));
+		Assert.Equal("100/10,000", Text("TotalStepsText"));
 		Assert.Equal(1, Host.Find("CaseReportScreen").transform.Find("RankStars").GetComponentsInChildren<Image>().Count(i => i.enabled));
-		Assert.Equal("1/3", Play.Text("OptQuestsCounterText"));
-		Assert.Equal("Ask the newspaper boy on Fleet Street what he saw.", Play.Text("MainQuest"));
+		Assert.Equal("1/3", Text("OptQuestsCounterText"));
+		Assert.Equal("Ask the newspaper boy on Fleet Street what he saw.", Text("MainQuest"));
 
 		Do("answer Yes");
 		Assert.Contains("Rate", Do("show"));
@@ -171,12 +159,12 @@ public class SceneTests : GameTest
 	[Fact]
 	public void CaseReport_OpensOnTheFifthSecretPress()
 	{
-		Play.StartCase();
+		StartCase();
 		Do("click ProfileButton");
 		for (int i = 0; i < 4; i++) Do("click SecretButton");
-		Assert.False(Play.Up("CaseReportScreen"));
+		Assert.False(Up("CaseReportScreen"));
 		Do("click SecretButton");
-		Assert.True(Play.Up("CaseReportScreen"));
+		Assert.True(Up("CaseReportScreen"));
 	}
 
 	// The helpers the scenes use: the loading icon turns, clouds drift with the wind inside the map, a new place's amber
@@ -187,7 +175,7 @@ public class SceneTests : GameTest
 	{
 		Do("click NewCaseButton");
 		Assert.NotEqual(0f, Host.Find("LoadingIcon").transform.localEulerAngles.z);
-		Play.StartCase();
+		StartCase();
 		Vector3 cloud = Host.FindAny("Cloud1").transform.position;
 		Do("wait 1");
 		Assert.NotEqual(cloud, Host.FindAny("Cloud1").transform.position);
@@ -196,9 +184,9 @@ public class SceneTests : GameTest
 		Do("wait 7");
 		Assert.False(amber.activeInHierarchy);
 
-		Assert.True(Play.Up("Tutorial_MapOpened(Clone)"));
+		Assert.True(Up("Tutorial_MapOpened(Clone)"));
 		Do("click TutorialCloseButton");
-		Assert.False(Play.Up("Tutorial_MapOpened(Clone)"));
+		Assert.False(Up("Tutorial_MapOpened(Clone)"));
 
 		Transform cl = Host.FindAny("Cloud1").transform, cam = Host.Find("MapCamera").transform;
 		Host.Drag(new Vector2(540, 960), new Vector2(200, 600));
@@ -215,11 +203,11 @@ public class SceneTests : GameTest
 		Assert.Equal(160f, Host.FindAny("NotificationArea").GetComponent<RectTransform>().sizeDelta.y);
 
 		Do("tap NewspaperBoy", "wait 0.5", "click BuyBoosterButton", "click FreeRidesButton");
-		Assert.True(Play.Up("ShareButton"));
+		Assert.True(Up("ShareButton"));
 		Do("click FreeRidesCloseButton");
-		Assert.True(Play.Up("OnState") && !Play.Up("OffState") && Play.Up("FreeRidesScreen"));
+		Assert.True(Up("OnState") && !Up("OffState") && Up("FreeRidesScreen"));
 		Do("wait 0.5");
-		Assert.False(Play.Up("FreeRidesScreen"));
+		Assert.False(Up("FreeRidesScreen"));
 	}
 
 	// In the AR round: the hint fades in and out, houses stand around, the evidence floats, the cabinet opens on a click,
@@ -227,7 +215,7 @@ public class SceneTests : GameTest
 	[Fact]
 	public void ArSceneHelpers_AsTheRoundUsesThem()
 	{
-		Play.MorgueHog(ar: true);
+		MorgueHog(ar: true);
 		Text info = Host.Find("InfoText").GetComponent<Text>();
 		Do("wait 1");
 		Assert.Equal(1f, info.color.a, 2);

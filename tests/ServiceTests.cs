@@ -16,7 +16,7 @@ public class ServiceTests : GameTest
 	[Fact]
 	public void ContentGate_PurchaseAnsweredUnpaid_GateStaysClosed()
 	{
-		Play.StartCase();
+		StartCase();
 		Do("tap START"); // home lies behind the full-game gate
 		Assert.Equal("€ 3.99", Dialog.okButton);
 		Do("answer € 3.99", "wait 0.5");
@@ -24,13 +24,13 @@ public class ServiceTests : GameTest
 		Assert.False(EpicPrefs.GetBool("PremiumUnlocked", false, true));
 		Assert.Equal(I2.Loc.ScriptLocalization.fullGame_purchaseFailure, Dialog.message);
 		Assert.Equal("GameController", Dialog.returnGameObjectName);
-		Assert.False(Play.Up("StepCounterPanel"));
+		Assert.False(Up("StepCounterPanel"));
 
 		Do("answer " + Dialog.cancelButton);
 		Assert.False(GameController.Instance.contentGateIsOpen);
 		Do("tap START");
 		Assert.Equal(I2.Loc.ScriptLocalization.fullGame_contentGate, Dialog.message);
-		Assert.False(Play.Up("StepCounterPanel"));
+		Assert.False(Up("StepCounterPanel"));
 	}
 
 	[Fact]
@@ -41,20 +41,19 @@ public class ServiceTests : GameTest
 		Assert.True(IAPController.Instance.IsPremiumUnlocked);
 		Assert.True(EpicPrefs.GetBool("PremiumUnlocked", false, true));
 		Assert.Equal(I2.Loc.ScriptLocalization.fullGame_purchaseSuccess, Dialog.message);
-		Assert.False(Play.Up("UnlockFullGameButton"));
-		Assert.Equal("New case", Host.Find("NewCaseButton").transform.Find("Label").GetComponent<Text>().text);
+		Assert.False(Up("UnlockFullGameButton"));
+		Assert.Equal("New case", Text("NewCaseButton"));
 	}
 
 	[Fact]
 	public void Share_GivesAFreeRideAndCountsIt()
 	{
-		Play.StartCase();
-		Do("tap NewspaperBoy", "wait 0.5");
-		Host.FindAny("FreeRidesScreen").SetActive(true); // no screen of the game opens it (reported)
+		StartCase();
+		Do("tap NewspaperBoy", "wait 0.5", "click BuyBoosterButton", "click FreeRidesButton");
 		FB.SucceedNextShare();
 		Do("click ShareButton", "wait 2");
-		Assert.Equal(1, DialogueLua.GetVariable("shareCounter").AsInt);
-		Assert.Equal(1, DialogueLua.GetVariable("FB_Image").AsInt);
+		Assert.Equal(1, Var("shareCounter"));
+		Assert.Equal(1, Var("FB_Image"));
 		Assert.Equal(true, Play.Event("SHARE_RESULT")["postSuccess"]);
 		Assert.Equal(string.Format(I2.Loc.ScriptLocalization.ShareThanksText, "2"), Dialog.message);
 		Assert.Equal("1", Host.FindAny("BoosterAmountText").GetComponent<Text>().text);
@@ -63,16 +62,13 @@ public class ServiceTests : GameTest
 	[Fact]
 	public void Share_CancelledThenTooSoonThenOverTheLimit()
 	{
-		Play.StartCase();
-		Do("tap NewspaperBoy", "wait 0.5");
-		GameObject screen = Host.FindAny("FreeRidesScreen");
-		screen.SetActive(true);
+		StartCase();
+		Do("tap NewspaperBoy", "wait 0.5", "click BuyBoosterButton", "click FreeRidesButton");
 		Do("click ShareButton", "wait 2"); // the stand-in answers cancelled
-		Assert.Equal(0, DialogueLua.GetVariable("shareCounter").AsInt);
+		Assert.Equal(0, Var("shareCounter"));
 		Assert.Equal(I2.Loc.ScriptLocalization.ShareErrorTitle, Dialog.title);
 
 		DialogueLua.SetVariable("lastShareTime", DateTime.Now.AddMinutes(-9.5).Ticks.ToString());
-		screen.SetActive(true);
 		Do("click ShareButton");
 		Assert.Equal(string.Format(I2.Loc.ScriptLocalization.WaitToShareText, "52"), Dialog.message);
 		Assert.Equal(52, Play.Event("SHARING")["remainingMins"]);
@@ -86,32 +82,32 @@ public class ServiceTests : GameTest
 	[Fact]
 	public void Tutorial_ShownOnceOnly_AndRemembered()
 	{
-		Play.StartCase();
-		Assert.True(Play.Up("Tutorial_MapOpened(Clone)"));
+		StartCase();
+		Assert.True(Up("Tutorial_MapOpened(Clone)"));
 		Do("click TutorialCloseButton", "click NotesButton", "click NotebookCloseButton");
 		Assert.Equal(ScreenID.Map, GUIController.Instance.CurrentScreenID);
-		Assert.False(Play.Up("Tutorial_MapOpened(Clone)"));
+		Assert.False(Up("Tutorial_MapOpened(Clone)"));
 		Assert.Contains("0 ", EpicPrefs.GetString(TutorialController.TUTORIAL_SAVE_DATA_NAME, true));
 	}
 
 	[Fact]
 	public void Tutorial_FromLua_TriggerOnceButShowEveryTime()
 	{
-		Play.StartCase();
+		StartCase();
 		Do("click TutorialCloseButton");
 		Lua.Run("TriggerTheTutorial(\"90\", \"ProfileScreenOpened\")");
-		Assert.True(Play.Up("Tutorial_ProfileScreenOpened(Clone)"));
+		Assert.True(Up("Tutorial_ProfileScreenOpened(Clone)"));
 		Do("click TutorialCloseButton");
 		Lua.Run("TriggerTheTutorial(\"90\", \"ProfileScreenOpened\")");
-		Assert.False(Play.Up("Tutorial_ProfileScreenOpened(Clone)"));
+		Assert.False(Up("Tutorial_ProfileScreenOpened(Clone)"));
 		Lua.Run("ShowTutorial(\"MapOpened\")");
-		Assert.True(Play.Up("Tutorial_MapOpened(Clone)"));
+		Assert.True(Up("Tutorial_MapOpened(Clone)"));
 	}
 
 	[Fact]
 	public void Analytics_LuaEventWithStandardParams_CountersSavedOnFocusLoss()
 	{
-		Play.StartCase(Play.Opens("NewspaperBoy", 20));
+		StartCase(Play.Opens("NewspaperBoy", 20));
 		Play.Enter("NewspaperBoy", 100);
 		Do("click Continue", "click Continue", "focus off");
 		var p = Play.Event("CaseSolved");
@@ -127,7 +123,7 @@ public class ServiceTests : GameTest
 	{
 		long old = DateTime.Now.AddDays(-3).Ticks;
 		EpicPrefs.SetString(AnalyticsController.ANALYTICS_SAVE_DATA_NAME, "{\"daysPlayedFromInstall\":2,\"daysPlayedSinceCaseStart\":2,\"installDayTick\":" + old + ",\"lastPlayedDayTick\":" + old + "}", true);
-		Play.StartCase();
+		StartCase();
 		Do("focus off", "focus on", "focus off");
 		Assert.Contains("\"daysPlayedFromInstall\":3", EpicPrefs.GetString(AnalyticsController.ANALYTICS_SAVE_DATA_NAME, true));
 		Assert.Contains("\"daysPlayedSinceCaseStart\":2", EpicPrefs.GetString(AnalyticsController.ANALYTICS_SAVE_DATA_NAME, true));
@@ -138,11 +134,11 @@ public class ServiceTests : GameTest
 	{
 		Do("click NewCaseButton", "wait 3", "click CaseSelectionBackButton");
 		for (int i = 0; i < 4; i++) Do("click SettingsButton");
-		Assert.False(Play.Up("ConsolePanel"));
+		Assert.False(Up("ConsolePanel"));
 		Do("click SettingsButton");
-		Assert.True(Play.Up("ConsolePanel"));
+		Assert.True(Up("ConsolePanel"));
 		Do("type ConsoleInputField Variable[\"debugMode\"] = 3", "click ConsoleDoneButton");
-		Assert.Equal(3, DialogueLua.GetVariable("debugMode").AsInt);
+		Assert.Equal(3, Var("debugMode"));
 		Do("click ConsoleHistoryButton");
 		Assert.Equal("Variable[\"debugMode\"] = 3", Host.Find("ConsoleInputField").GetComponent<InputField>().text);
 		Do("click ConsoleSuggestionButton");
@@ -151,15 +147,16 @@ public class ServiceTests : GameTest
 		CrashReport.Add("boom");
 		Host.DrawGUI();
 		Assert.Contains("Crash reports:", GUI.Drawn);
+		Assert.Equal(16, GUI.skin.label.fontSize); // GUITools sizes the crash-report GUI
 		Assert.Contains(GUI.Drawn, d => d.StartsWith("Crash: "));
 	}
 
 	[Fact]
 	public void Pedometer_DebugModesFromProfile_TestStepsWhileWalking()
 	{
-		Play.StartCase();
+		StartCase();
 		Do("click ProfileButton", "click PedometerModeButton", "click PedometerModeButton", "click PedometerModeButton");
-		Assert.Equal("Debug Mode: 0", Play.Text("PedometerModeText"));
+		Assert.Equal("Debug Mode: 0", Text("PedometerModeText"));
 		Do("click ProfileBackButton", "tap NewspaperBoy", "click WalkButton");
 		for (int i = 0; i < 3; i++) Do("click HiddenStepButton");
 		Host.HoldKey(KeyCode.Space, true);

@@ -15,21 +15,9 @@ using Xunit;
 public abstract class StoryTest : GameTest
 {
 	protected StoryTest(bool realTime = false) : base(realTime) { }
-	protected static bool Up(string name) { return Host.Find(name) != null; }
-	protected static string Label(string button) { return Host.Find(button).GetComponentInChildren<Text>().text; }
 	protected static string Texts() { return string.Join(" | ", Host.ActiveTexts()); }
 	protected static ScreenID Screen() { return GUIController.Instance.CurrentScreenID; }
-	protected static int Var(string name) { return DialogueLua.GetVariable(name).AsInt; }
 	protected static bool Sent(string ev) { return Analytics.SentEvents.Any(e => e.name == ev); }
-
-	// Quits and starts the app again on the same data folder; setup runs before the start (system language, screen).
-	protected static void Restart(Action setup = null)
-	{
-		Host.Reset();
-		if (setup != null) setup();
-		Scenes.Start();
-		Host.Step(3);
-	}
 
 	// New case from the start screen, through case 1's details, up to the name screen.
 	protected static void ToNameScreen() { Do("click NewCaseButton", "wait 1", "click BuyStartButton"); }
@@ -65,7 +53,7 @@ public class StartAndDialogueTests : StoryTest
 		Assert.True(Up("StartGUI_Phone(Clone)") && Up("Background") && !Up("Background_iPad"));
 		Assert.False(Up("ContinueButton"));
 		Assert.False(Up("LanguageButton")); // the case 1 build has no language choice
-		Assert.Equal("Play sample", Label("NewCaseButton"));
+		Assert.Equal("Play sample", Text("NewCaseButton"));
 		Assert.True(Up("UnlockFullGameButton"));
 	}
 
@@ -75,7 +63,7 @@ public class StartAndDialogueTests : StoryTest
 		Restart(() => UnityEngine.Screen.dpi = 160f); // 1080 x 1920 px at 160 dpi: 13.8 inches
 		Assert.True(Up("StartGUI_Tablet(Clone)") && Up("Background_iPad") && !Up("Background"));
 		Assert.Equal(ScreenOrientation.LandscapeLeft, UnityEngine.Screen.orientation);
-		Assert.Equal("Play sample", Label("NewCaseButton"));
+		Assert.Equal("Play sample", Text("NewCaseButton"));
 	}
 
 	[Theory]
@@ -89,7 +77,7 @@ public class StartAndDialogueTests : StoryTest
 		{
 			if (saved != null) PlayerPrefs.SetString("customLanguage", saved);
 			Restart(() => Application.systemLanguage = system);
-			Assert.Equal(label, Label("NewCaseButton"));
+			Assert.Equal(label, Text("NewCaseButton"));
 			Assert.Equal(saved == "xx", Logged("Invalid custom language"));
 		}
 		finally { Application.systemLanguage = SystemLanguage.English; }
@@ -102,14 +90,14 @@ public class StartAndDialogueTests : StoryTest
 		Do("click SkipIntroButton", "click ContinueButton"); // the intro ends on the map, which saves
 		Assert.Equal(ScreenID.Map, Screen());
 		Restart();
-		Assert.Equal("Continue sample", Label("ContinueButton"));
-		Assert.Equal("Restart sample", Label("NewCaseButton"));
+		Assert.Equal("Continue sample", Text("ContinueButton"));
+		Assert.Equal("Restart sample", Text("NewCaseButton"));
 		StoreStandIn.SucceedNextPurchase();
 		Do("click UnlockFullGameButton");
 		Do("answer " + NativeDialogPlugin.Open.okButton, "wait 1"); // the price
 		Assert.False(Up("UnlockFullGameButton"));
-		Assert.Equal("Continue", Label("ContinueButton"));
-		Assert.Equal("Restart case", Label("NewCaseButton"));
+		Assert.Equal("Continue", Text("ContinueButton"));
+		Assert.Equal("Restart case", Text("NewCaseButton"));
 	}
 
 	[Fact]
@@ -130,16 +118,16 @@ public class StartAndDialogueTests : StoryTest
 		DialogueLua.SetVariable("case3PurchaseState", 0);
 		Do("click NewCaseButton", "wait 1");
 		Assert.True(Up("CaseSelectedScreen")); // this build's case is shown at once
-		Assert.Contains("Death at the Docks", Host.Find("CaseTitleText").GetComponent<Text>().text);
-		Assert.Equal("", Host.Find("CasePriceText").GetComponent<Text>().text);
+		Assert.Contains("Death at the Docks", Text("CaseTitleText"));
+		Assert.Equal("", Text("CasePriceText"));
 		Do("click CaseSelectedBackButton");
 		Assert.True(Up("CaseButton_1") && Up("CaseButton_2") && Up("CaseButton_4") && !Up("CaseButton_3"));
 		Transform list = Host.Find("CaseButtons").transform;
 		Assert.True(list.Find("CaseButton_1/Installed").gameObject.activeSelf);
 		Assert.False(list.Find("CaseButton_2/Installed").gameObject.activeSelf);
 		Do("click CaseButton_2");
-		Assert.Equal("The Harbour", Host.Find("CaseTitleText").GetComponent<Text>().text);
-		Assert.Equal("€ 3.99", Host.Find("CasePriceText").GetComponent<Text>().text);
+		Assert.Equal("The Harbour", Text("CaseTitleText"));
+		Assert.Equal("€ 3.99", Text("CasePriceText"));
 	}
 
 	[Fact]
@@ -202,7 +190,7 @@ public class StartAndDialogueTests : StoryTest
 		Assert.True(sc.backImage.gameObject.activeSelf && sc.backImage.sprite != null);
 		Do("click Glad to help, Inspector.", "wait 1");
 		Assert.Equal(1, Var("Gray_Favour"));
-		string history = Host.Find("PrevDialogueText").GetComponent<Text>().text;
+		string history = Text("PrevDialogueText");
 		Assert.Contains("A man was found dead at the docks", history);
 		Assert.Contains(">Glad to help, Inspector.</color>", history);
 		Assert.Contains("The newspaper boy on Fleet Street saw something", Texts());
@@ -259,7 +247,7 @@ public class StartAndDialogueTests : StoryTest
 		Assert.Equal("de", PlayerPrefs.GetString("customLanguage"));
 		Assert.Equal("German", PixelCrushers.DialogueSystem.Localization.Language);
 		Do("click LanguageBackButton");
-		Assert.Equal("Probe spielen", Label("NewCaseButton"));
+		Assert.Equal("Probe spielen", Text("NewCaseButton"));
 		NewCase();
 		Assert.Contains("London, Herbst 1888. Nebel.", Texts());
 	}
