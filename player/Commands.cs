@@ -16,6 +16,7 @@ public static class Commands
 		"  click <name>          press a button (by object name or label) or a clickable object\n" +
 		"  tap <place>           tap a place on the map (a Location by name); tap screen: the middle of the screen\n" +
 		"  type <field> <text>   type into an input field\n" +
+		"  drag <name> <dx> <dy> drag an object by that many pixels (the notebook's pages, the minigame's map)\n" +
 		"  key escape            press the back key\n" +
 		"  walk <n>              walk n steps (the pedometer counts them)\n" +
 		"  wait <seconds>        let time pass\n" +
@@ -41,6 +42,7 @@ public static class Commands
 				case "click": return Settle(Click(arg));
 				case "tap": return Settle(Tap(arg));
 				case "type": return Settle(Type(arg));
+				case "drag": return Settle(Drag(arg));
 				case "key":
 					if (!arg.Equals("escape", StringComparison.OrdinalIgnoreCase) && !arg.Equals("back", StringComparison.OrdinalIgnoreCase))
 						return "Unknown key '" + arg + "': only escape.\n";
@@ -139,6 +141,18 @@ public static class Commands
 		return "No input field '" + p[0] + "' on the screen. Fields: " + (fields.Count == 0 ? "none" : string.Join(", ", fields)) + "\n";
 	}
 
+	static string Drag(string arg)
+	{
+		string[] p = arg.Split(' ');
+		float dx, dy;
+		if (p.Length != 3 || !float.TryParse(p[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) || !float.TryParse(p[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+			return "drag needs an object and two numbers, e.g. drag NotebookScroll -300 0\n";
+		GameObject g = Host.Find(p[0]);
+		if (g == null || !Host.Drag(g, new Vector2(dx, dy)))
+			return "Nothing to drag named '" + p[0] + "' on the screen.\n";
+		return "Dragged " + p[0] + ".\n";
+	}
+
 	static string Answer(string title)
 	{
 		NativeDialogPlugin.Dialog d = NativeDialogPlugin.Open;
@@ -179,6 +193,9 @@ public static class Commands
 				sb.Append(", going to ").Append(m.DestinationLocation.name);
 			sb.Append(", steps ").Append(m.AvailableSteps).Append(". Places: ").Append(string.Join(", ", places)).Append('\n');
 		}
+		GameObject wife = Host.Find("Wife"), spot = Host.Find("LightSpot");
+		if (wife != null && spot != null) // what the player sees in the search: where she stands from the light
+			sb.Append("Search: she is ").Append((Vector2)(wife.transform.position - spot.transform.position)).Append(" px from the light spot\n");
 		return sb.ToString();
 	}
 
