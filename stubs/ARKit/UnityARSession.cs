@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.XR.iOS
 {
-	public enum ARTrackingState { ARTrackingStateNotAvailable, ARTrackingStateLimited, ARTrackingStateNormal }
+	public enum ARTrackingState { ARTrackingStateNotAvailable, ARTrackingStateNormal = 2 }
 
 	public enum ARHitTestResultType : long
 	{

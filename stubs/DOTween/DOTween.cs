@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
 	public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad, OutExpo }
 	public enum LoopType { Restart, Yoyo, Incremental }
-	public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+	public enum RotateMode { Fast, WorldAxisAdd = 2, LocalAxisAdd }
 	public delegate void TweenCallback();
 
 	public abstract class Tween

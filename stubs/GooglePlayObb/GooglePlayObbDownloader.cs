@@ -16,8 +16,6 @@ public static class GooglePlayObbDownloadManager
 	// The app's version code, part of the OBB file name (main.<versionCode>.<package>.obb).
 	public static int VersionCode = 1;
 
-	public static bool IsDownloaderAvailable() { return true; }
-
 	public static IGooglePlayObbDownloader GetGooglePlayObbDownloader() { return new Downloader(); }
 
 	// The main OBB's full path, where the host puts the file to make it present.

@@ -35,8 +35,6 @@ namespace I2.Loc
 			return t;
 		}
 
-		public List<string> GetLanguages() { return new List<string>(LanguageNames); }
-
 		public void ImportCSV(string text)
 		{
 			List<List<string>> rows = ParseCSV(text);
@@ -130,17 +128,6 @@ namespace I2.Loc
 				_language = s.LanguageNames[i];
 				_code = s.LanguageCodes[i];
 				if (OnLocalizeEvent != null) OnLocalizeEvent();
-			}
-		}
-
-		public static string CurrentLanguageCode
-		{
-			get { Init(); return _code; }
-			set
-			{
-				Init();
-				int i = _sources[0].LanguageCodes.IndexOf(value);
-				if (i >= 0) CurrentLanguage = _sources[0].LanguageNames[i];
 			}
 		}
 

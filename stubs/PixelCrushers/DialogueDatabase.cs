@@ -72,7 +72,6 @@ namespace PixelCrushers.DialogueSystem
 
 		public string Title { get { return Field.LookupValue(fields, "Title"); } }
 		public int ActorID { get { return ToInt(Field.LookupValue(fields, "Actor")); } }
-		public int ConversantID { get { return ToInt(Field.LookupValue(fields, "Conversant")); } }
 		public string Sequence { get { return Field.LookupValue(fields, "Sequence") ?? string.Empty; } }
 		public string DefaultDialogueText
 		{
@@ -121,16 +120,6 @@ namespace PixelCrushers.DialogueSystem
 		public List<Conversation> conversations = new List<Conversation>();
 
 		public Actor GetActor(int id) { return actors.Find(a => a.id == id); }
-		public Actor GetActor(string actorName) { return actors.Find(a => a.Name == actorName); }
-		public Item GetItem(int id) { return items.Find(i => i.id == id); }
-		public Item GetItem(string itemName) { return items.Find(i => i.Name == itemName); }
 		public Conversation GetConversation(int conversationID) { return conversations.Find(c => c.id == conversationID); }
-		public Conversation GetConversation(string conversationTitle) { return conversations.Find(c => c.Title == conversationTitle); }
-
-		public DialogueEntry GetDialogueEntry(int conversationID, int dialogueEntryID)
-		{
-			Conversation c = GetConversation(conversationID);
-			return c == null ? null : c.GetDialogueEntry(dialogueEntryID);
-		}
 	}
 }

@@ -38,30 +38,6 @@ namespace PixelCrushers.DialogueSystem
 		static int _depth;
 
 		public static DialogueManager Instance { get { return _instance; } }
-		public static bool IsConversationActive { get { return _run != null; } }
-		public static ConversationState CurrentConversationState { get { return _run == null ? null : _run.state; } }
-		public static UnityUIDialogueUI DialogueUI { get { return _ui; } }
-
-		// All loaded databases as one.
-		public static DialogueDatabase MasterDatabase
-		{
-			get
-			{
-				if (_databases.Count == 1) return _databases[0];
-				if (_master == null && _databases.Count > 0)
-				{
-					_master = ScriptableObject.CreateInstance<DialogueDatabase>();
-					foreach (DialogueDatabase db in _databases)
-					{
-						_master.actors.AddRange(db.actors);
-						_master.items.AddRange(db.items);
-						_master.variables.AddRange(db.variables);
-						_master.conversations.AddRange(db.conversations);
-					}
-				}
-				return _master;
-			}
-		}
 
 		void Awake()
 		{
@@ -172,11 +148,6 @@ namespace PixelCrushers.DialogueSystem
 		public static void StartConversation(string title, Transform actor = null, Transform conversant = null, int initialDialogueEntryID = -1)
 		{
 			Begin(FindConversation(c => c.Title == title), title, actor, conversant, initialDialogueEntryID);
-		}
-
-		public static void StartConversation(int conversationID, Transform actor = null, Transform conversant = null, int initialDialogueEntryID = -1)
-		{
-			Begin(FindConversation(c => c.id == conversationID), "#" + conversationID, actor, conversant, initialDialogueEntryID);
 		}
 
 		static Conversation FindConversation(Predicate<Conversation> match)

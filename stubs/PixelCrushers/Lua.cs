@@ -20,10 +20,6 @@ namespace PixelCrushers.DialogueSystem
 			DynValue V { get { return value ?? DynValue.Nil; } }
 			internal bool IsTrue { get { return V.CastToBool(); } }
 			public bool HasReturnValue { get { return !V.IsNil(); } }
-			public bool IsString { get { return V.Type == DataType.String; } }
-			public bool IsNumber { get { return V.Type == DataType.Number; } }
-			public bool IsBool { get { return V.Type == DataType.Boolean; } }
-			public bool IsTable { get { return V.Type == DataType.Table; } }
 
 			public string AsString
 			{

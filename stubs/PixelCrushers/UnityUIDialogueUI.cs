@@ -48,7 +48,6 @@ namespace PixelCrushers.DialogueSystem
 	{
 		public Subtitle subtitle;
 		public Response[] pcResponses;
-		public bool hasAnyResponses { get { return pcResponses != null && pcResponses.Length > 0; } }
 
 		public ConversationState(Subtitle subtitle, Response[] pcResponses)
 		{

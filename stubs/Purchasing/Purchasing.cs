@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { Consumable, NonConsumable }
 	public enum PurchaseProcessingResult { Complete, Pending }
 	public enum PurchaseFailureReason { ProductUnavailable, UserCancelled }
 	public enum InitializationFailureReason { NoProductsAvailable }
@@ -23,7 +23,6 @@ namespace UnityEngine.Purchasing
 	{
 		ProductCollection products { get; }
 		void InitiatePurchase(Product product);
-		void InitiatePurchase(string productId);
 	}
 
 	public interface IExtensionProvider { }
@@ -148,17 +147,6 @@ namespace UnityEngine.Purchasing
 		public static void SucceedNextPurchase() { _succeedNext = true; }
 
 		public ProductCollection products { get { return _products; } }
-
-		public void InitiatePurchase(string productId)
-		{
-			Product product = _products.WithID(productId);
-			if (product == null)
-			{
-				Debug.LogWarning("[UnityPurchasing] Unknown product: " + productId);
-				return;
-			}
-			InitiatePurchase(product);
-		}
 
 		public void InitiatePurchase(Product product)
 		{

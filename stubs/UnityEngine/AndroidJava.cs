@@ -98,16 +98,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		internal static bool TrySet(Type type, object target, string name, object value)
-		{
-			FieldInfo f = type.GetField(name, All);
-			if (f != null && (f.IsStatic || target != null) && Convert(value, f.FieldType, out object v)) { f.SetValue(f.IsStatic ? null : target, v); return true; }
-			PropertyInfo p = type.GetProperty(name, All);
-			MethodInfo s = p?.GetSetMethod();
-			if (s != null && (s.IsStatic || target != null) && Convert(value, p.PropertyType, out v)) { p.SetValue(s.IsStatic ? null : target, v); return true; }
-			return false;
-		}
-
 		internal static T To<T>(object r, string what)
 		{
 			if (r == null) return default;
@@ -158,8 +148,6 @@ namespace UnityEngine
 			_className = target != null ? (target.GetType().GetCustomAttribute<JavaClassAttribute>()?.name ?? target.GetType().FullName) : name;
 		}
 
-		public object Target => _target;
-
 		object Do(string method, object[] args, bool isStatic)
 		{
 			if (_type == null) { Debug.Log("[AndroidJava] " + _className + "." + method + "(" + AndroidJavaBridge.Args(args) + ")"); return null; }
@@ -180,19 +168,11 @@ namespace UnityEngine
 			if (v == null && typeof(T) == typeof(AndroidJavaObject) && _type == null) return (T)(object)Wrap(null, _className + "." + field);
 			return AndroidJavaBridge.To<T>(v, _className + "." + field);
 		}
-		void Write(string field, object value)
-		{
-			if (_type == null || !AndroidJavaBridge.TrySet(_type, _target, field, value)) Debug.LogWarning("[AndroidJava] " + _className + " has no field " + field);
-		}
 
 		public void Call(string methodName, params object[] args) { Do(methodName, args, false); }
-		public T Call<T>(string methodName, params object[] args) { return AndroidJavaBridge.To<T>(Do(methodName, args, false), _className + "." + methodName); }
 		public void CallStatic(string methodName, params object[] args) { Do(methodName, args, true); }
 		public T CallStatic<T>(string methodName, params object[] args) { return AndroidJavaBridge.To<T>(Do(methodName, args, true), _className + "." + methodName); }
-		public T Get<T>(string fieldName) { return ReadAs<T>(fieldName); }
 		public T GetStatic<T>(string fieldName) { return ReadAs<T>(fieldName); }
-		public void Set<T>(string fieldName, T value) { Write(fieldName, value); }
-		public void SetStatic<T>(string fieldName, T value) { Write(fieldName, value); }
 		public void Dispose() { }
 		public override string ToString() { return _className; }
 	}

@@ -11,9 +11,7 @@ namespace UnityEngine
 		Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
 	public static class Application
 	{
@@ -30,19 +28,9 @@ namespace UnityEngine
 			get { return _dataPath ?? (_dataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "PersistentData")); }
 			set { if (value != _dataPath) { _dataPath = value; PlayerPrefs.ClearCache(); } }
 		}
-		public static string dataPath => AppContext.BaseDirectory;
-		public static string temporaryCachePath => System.IO.Path.GetTempPath();
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static string version { get; set; } = "1.0";
 		public static string identifier { get; set; } = "com.detective.game";
-		public static string productName { get; set; } = "Detective";
-		public static string unityVersion => "2017.4";
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static void Quit()
 		{

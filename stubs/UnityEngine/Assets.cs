@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -14,13 +13,6 @@ namespace UnityEngine
 			Host.CallObject(so, "Awake");
 			Host.CallObject(so, "OnEnable");
 			return so;
-		}
-		public static ScriptableObject CreateInstance(string className)
-		{
-			foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
-				foreach (Type t in a.GetTypes())
-					if (t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t)) return CreateInstance(t);
-			return null;
 		}
 	}
 
@@ -30,7 +22,6 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { _bytes = bytes; }
-		public byte[] bytes => (byte[])_bytes.Clone();
 		public string text
 		{
 			get
@@ -51,9 +42,7 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		Color[] _pixels;
 		public Texture2D(int width, int height) { _w = width; _h = height; }
-		public Texture2D(int width, int height, object format, bool mipChain) : this(width, height) { }
 
 		// Size from the PNG header (IHDR: big-endian width and height at bytes 16..23).
 		internal static Texture2D FromPng(byte[] b)
@@ -62,21 +51,12 @@ namespace UnityEngine
 			return new Texture2D(BE(b, 16), BE(b, 20));
 		}
 		static int BE(byte[] b, int i) { return (b[i] << 24) | (b[i + 1] << 16) | (b[i + 2] << 8) | b[i + 3]; }
-
-		Color[] Px => _pixels ?? (_pixels = new Color[Math.Max(0, _w * _h)]);
-		public Color GetPixel(int x, int y) { return x >= 0 && y >= 0 && x < _w && y < _h ? Px[y * _w + x] : new Color(0, 0, 0, 0); }
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < _w && y < _h) Px[y * _w + x] = c; }
-		public Color[] GetPixels() { return (Color[])Px.Clone(); }
-		public void SetPixels(Color[] colors) { Array.Copy(colors, Px, Math.Min(colors.Length, Px.Length)); }
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 	}
 
 	public sealed class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect => rect;
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; }
 		public Bounds bounds
@@ -102,11 +82,6 @@ namespace UnityEngine
 		public int samples { get; private set; }
 		public int channels { get; private set; }
 		public int frequency { get; private set; }
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = frequency > 0 ? lengthSamples / (float)frequency : 0 };
-		}
 
 		// Length from the WAV header: fmt chunk (channels, rate, bits) and data chunk size.
 		internal static AudioClip FromWav(byte[] b)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: AudioSource and AudioListener (no sound; playback state follows the clip length in game time).
+// Stand-in for Unity's engine: AudioSource (no sound; playback state follows the clip length in game time).
 using System;
 using System.Collections.Generic;
 
@@ -30,12 +30,6 @@ namespace UnityEngine
 			}
 		}
 
-		public float time
-		{
-			get { if (!isPlaying && !_paused) return 0f; float e = Elapsed; return loop && Length > 0 ? e % Length : Math.Min(e, Length); }
-			set { if (_paused) _pausedAt = value; else _start = Time.time - value; }
-		}
-
 		void OnEnable() { if (playOnAwake && clip != null && !_playing) Play(); }
 		void OnDisable() { _playing = false; _paused = false; }
 
@@ -45,22 +39,12 @@ namespace UnityEngine
 			_playing = true; _paused = false; _start = Time.time;
 			Played.Add(clip != null ? clip.name : "(no clip)");
 		}
-		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); _start = Time.time + delay; }
 		public void Stop() { _playing = false; _paused = false; }
-		public void Pause() { if (isPlaying) { _pausedAt = Elapsed; _paused = true; } }
-		public void UnPause() { if (_paused) { _paused = false; _start = Time.time - _pausedAt; } }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		public void PlayOneShot(AudioClip c, float volumeScale)
 		{
 			if (c == null) { Debug.LogWarning("PlayOneShot was called with a null AudioClip."); return; }
 			Played.Add(c.name);
 		}
-	}
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-		public static bool pause;
 	}
 }

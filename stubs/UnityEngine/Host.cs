@@ -91,19 +91,12 @@ namespace UnityEngine
 			for (int i = 1; i <= frames; i++) { Touch(Vector2.Lerp(from, to, i / (float)frames), TouchPhase.Moved); Step(); }
 			Touch(to, TouchPhase.Ended); Step();
 		}
-		// Mouse position, and the held state of a button (button < 0 leaves buttons alone); applies on the next Step.
-		public static void SetMouse(Vector2 position, int button = -1, bool down = false)
-		{
-			Input._mouse = position;
-			if (button >= 0 && button < 3) Input._btnHeld[button] = down;
-		}
 		public static void MouseDown(GameObject go)
 		{
 			if (go == null || !go.activeInHierarchy) return;
 			foreach (Component c in go._comps.ToArray()) if (Live(c)) Call(c, "OnMouseDown");
 		}
 		public static void SetFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
-		public static void SetPause(bool paused) { Broadcast("OnApplicationPause", paused); }
 		public static void DrawGUI() { Broadcast("OnGUI", null); }
 
 		public static GameObject Find(string name)
@@ -127,7 +120,6 @@ namespace UnityEngine
 			foreach (GameObject g in _objects) if (!g._destroyed && g.name == name) return g;
 			return null;
 		}
-		public static List<GameObject> AllObjects() { return _objects.FindAll(g => !g._destroyed); }
 		public static bool QuitRequested => Application._quit;
 		public static string LastOpenedURL => Application._lastUrl;
 
@@ -372,7 +364,6 @@ namespace UnityEngine
 			foreach (Inv i in _invokes) if (i.o == (object)o && (m == null || i.m == m)) i.dead = true;
 			_invokes.RemoveAll(i => i.dead);
 		}
-		internal static bool IsInvoking(MonoBehaviour o, string m) { return _invokes.Exists(i => !i.dead && i.o == (object)o && (m == null || i.m == m)); }
 
 		static void RunInvokes()
 		{

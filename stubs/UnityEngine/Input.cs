@@ -19,14 +19,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-		Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+		None = 0, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274
 	}
 
 	public static class Input
@@ -42,32 +35,17 @@ namespace UnityEngine
 		static Touch[] _touches = new Touch[0];
 
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported => true;
-		public static bool mousePresent => false;
 		public static bool simulateMouseWithTouches { get; set; } = true;
 
 		public static bool GetKey(KeyCode key) { return _cur.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return _cur.Contains(key) && !_prev.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !_cur.Contains(key) && _prev.Contains(key); }
 		public static bool anyKey => _cur.Count > 0 || _btnCur[0] || _btnCur[1] || _btnCur[2];
-		public static bool anyKeyDown
-		{
-			get
-			{
-				foreach (KeyCode k in _cur) if (!_prev.Contains(k)) return true;
-				for (int i = 0; i < 3; i++) if (_btnCur[i] && !_btnPrev[i]) return true;
-				return false;
-			}
-		}
 
 		public static Vector3 mousePosition => _mouseNow;
 		public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && _btnCur[button]; }
-		public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && !_btnPrev[button]; }
-		public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && !_btnCur[button] && _btnPrev[button]; }
 
 		public static int touchCount => _touches.Length;
 		public static Touch GetTouch(int index) { return _touches[index]; }
-		public static Touch[] touches => (Touch[])_touches.Clone();
 
 		internal static void QueueTouch(Vector2 pos, TouchPhase phase, int finger)
 		{

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+	public enum ScreenOrientation { Unknown = 0, Portrait = 1, LandscapeLeft = 3 }
 
 	public static class SleepTimeout
 	{
@@ -22,19 +22,13 @@ namespace UnityEngine
 		public static int height { get; set; } = 1920;
 		public static float dpi { get; set; } = 420f;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-		public static bool autorotateToPortrait = true, autorotateToPortraitUpsideDown = true, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static bool fullScreen { get; set; } = true;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	public static class SystemInfo
 	{
 		public static string operatingSystem { get; set; } = "Android OS 9 / API-28 (PPR1.180610.011)";
-		public static string deviceModel { get; set; } = "Stand-in Phone";
-		public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
 		public static bool supportsGyroscope { get; set; } = true;
-		public static int systemMemorySize { get; set; } = 4096;
 	}
 
 	public static class Handheld
@@ -53,7 +47,6 @@ namespace UnityEngine
 		static CrashReport() { Host.OnReset += RemoveAll; }
 
 		public static CrashReport[] reports { get { lock (s_reports) return s_reports.ToArray(); } }
-		public static CrashReport lastReport { get { lock (s_reports) return s_reports.Count > 0 ? s_reports[s_reports.Count - 1] : null; } }
 		// Host/tests: record a crash.
 		public static CrashReport Add(string text) { var r = new CrashReport(DateTime.Now, text); lock (s_reports) s_reports.Add(r); return r; }
 		public static void RemoveAll() { lock (s_reports) s_reports.Clear(); }
@@ -68,7 +61,7 @@ namespace UnityEngine
 
 	public class GUISkin
 	{
-		public GUIStyle label = new GUIStyle(), button = new GUIStyle(), box = new GUIStyle(), textField = new GUIStyle();
+		public GUIStyle label = new GUIStyle(), button = new GUIStyle();
 		public GUIStyle horizontalScrollbar = new GUIStyle(), verticalScrollbar = new GUIStyle();
 		public GUIStyle horizontalScrollbarThumb = new GUIStyle(), verticalScrollbarThumb = new GUIStyle();
 	}
@@ -83,8 +76,6 @@ namespace UnityEngine
 
 		internal static void Draw(string what) { if (Drawn.Count >= 500) Drawn.RemoveAt(0); Drawn.Add(what); }
 		internal static bool Press(string caption) { Draw("[" + caption + "]"); return caption != null && PressedButtons.Remove(caption); }
-		public static void Label(Rect r, string text) { Draw(text); }
-		public static bool Button(Rect r, string text) { return Press(text); }
 	}
 
 	public sealed class GUILayoutOption { }
@@ -95,19 +86,12 @@ namespace UnityEngine
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Press(text); }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
 	}
 
 	// There is no network: a request is finished at once and failed.
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		public readonly string url;
-		public WWW(string url) { this.url = url; Debug.Log("[WWW] " + url + ": offline"); }
-		public bool isDone => true;
 		public string error => "offline";
-		public string text => "";
-		public byte[] bytes => new byte[0];
 		public override bool keepWaiting => false;
 		public void Dispose() { }
 	}

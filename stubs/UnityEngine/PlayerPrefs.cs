@@ -39,14 +39,11 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Data[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Data[key] = value; Save(); }
 		public static void SetString(string key, string value) { Data[key] = value ?? ""; Save(); }
 		public static int GetInt(string key, int defaultValue = 0) { return Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return Data.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-		public static void DeleteAll() { Data.Clear(); Save(); }
 
 		public static void Save()
 		{

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
+	public enum CameraClearFlags { Skybox = 1 }
+	public enum LightType { Spot = 0, Point = 2 }
 
 	public class Camera : Behaviour
 	{
@@ -36,13 +36,10 @@ namespace UnityEngine
 				return first;
 			}
 		}
-		public static Camera[] allCameras { get { var l = new List<Camera>(); foreach (Camera c in FindObjectsOfType<Camera>()) if (c.isActiveAndEnabled) l.Add(c); return l.ToArray(); } }
 
 		public int pixelWidth => (int)((targetTexture != null ? targetTexture.width : Screen.width) * rect.width);
 		public int pixelHeight => (int)((targetTexture != null ? targetTexture.height : Screen.height) * rect.height);
-		public Rect pixelRect => new Rect(0, 0, pixelWidth, pixelHeight);
 		public float aspect => pixelHeight > 0 ? pixelWidth / (float)pixelHeight : 1f;
-		public void Render() { RenderCount++; }
 
 		// Half extents of the view at distance z along the camera's forward axis.
 		Vector2 HalfView(float z)
@@ -55,17 +52,8 @@ namespace UnityEngine
 			Vector2 hv = HalfView(v.z);
 			return transform.position + transform.rotation * new Vector3((v.x * 2 - 1) * hv.x, (v.y * 2 - 1) * hv.y, v.z);
 		}
-		public Vector3 WorldToViewportPoint(Vector3 p)
-		{
-			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-			Vector2 hv = HalfView(l.z);
-			if (hv.x == 0 || hv.y == 0) return new Vector3(0.5f, 0.5f, l.z);
-			return new Vector3((l.x / hv.x + 1) * 0.5f, (l.y / hv.y + 1) * 0.5f, l.z);
-		}
 		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
-		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 		public Ray ViewportPointToRay(Vector3 v)
 		{
 			Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
@@ -91,9 +79,6 @@ namespace UnityEngine
 		Material[] _shared = new Material[0];
 		bool _instanced;
 
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
-		public Material sharedMaterial { get { return _shared.Length > 0 ? _shared[0] : null; } set { _shared = new[] { value }; _instanced = false; } }
-		public Material[] sharedMaterials { get { return (Material[])_shared.Clone(); } set { _shared = value != null ? (Material[])value.Clone() : new Material[0]; _instanced = false; } }
 		// Like Unity, the first read of material(s) gives this renderer its own copies.
 		public Material[] materials
 		{
@@ -113,7 +98,6 @@ namespace UnityEngine
 			get { if (_shared.Length == 0) { _shared = new[] { new Material(Shader.Find("Standard")) }; _instanced = true; } return materials[0]; }
 			set { if (_shared.Length == 0) _shared = new Material[1]; _shared[0] = value; _instanced = true; }
 		}
-		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -123,15 +107,6 @@ namespace UnityEngine
 		public Sprite sprite;
 		public Color color = Color.white;
 		public bool flipX, flipY;
-		public override Bounds bounds
-		{
-			get
-			{
-				if (sprite == null) return new Bounds(transform.position, Vector3.zero);
-				Bounds b = sprite.bounds;
-				return new Bounds(transform.TransformPoint(b.center), Vector3.Scale(b.size, transform.lossyScale));
-			}
-		}
 	}
 
 	public class LineRenderer : Renderer
@@ -146,25 +121,12 @@ namespace UnityEngine
 		public void SetPosition(int index, Vector3 position) { _pos[index] = position; }
 		public Vector3 GetPosition(int index) { return _pos[index]; }
 		public void SetPositions(Vector3[] positions) { Array.Copy(positions, _pos, Math.Min(positions.Length, _pos.Length)); }
-		public int GetPositions(Vector3[] positions) { int n = Math.Min(positions.Length, _pos.Length); Array.Copy(_pos, positions, n); return n; }
-		public override Bounds bounds
-		{
-			get
-			{
-				if (_pos.Length == 0) return new Bounds(transform.position, Vector3.zero);
-				Func<Vector3, Vector3> w = p => useWorldSpace ? p : transform.TransformPoint(p);
-				var b = new Bounds(w(_pos[0]), Vector3.zero);
-				foreach (Vector3 p in _pos) b.Encapsulate(w(p));
-				return b;
-			}
-		}
 	}
 
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
 		static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
-		public int maximumLOD = -1;
 		// Nothing is rendered, so every named shader is available.
 		public static Shader Find(string name)
 		{
@@ -194,53 +156,26 @@ namespace UnityEngine
 		}
 
 		public int renderQueue { get { return _queue >= 0 ? _queue : 2000; } set { _queue = value; } }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public string[] shaderKeywords { get { var a = new string[_keywords.Count]; _keywords.CopyTo(a); return a; } set { _keywords.Clear(); if (value != null) _keywords.UnionWith(value); } }
 
 		T Get<T>(int id) { return _props.TryGetValue(id, out object v) && v is T t ? t : default; }
-		public bool HasProperty(string name) { return _props.ContainsKey(Shader.PropertyToID(name)); }
-		public bool HasProperty(int id) { return _props.ContainsKey(id); }
 		public void SetColor(string name, Color v) { _props[Shader.PropertyToID(name)] = v; }
-		public void SetColor(int id, Color v) { _props[id] = v; }
 		public Color GetColor(string name) { return Get<Color>(Shader.PropertyToID(name)); }
-		public Color GetColor(int id) { return Get<Color>(id); }
-		public void SetFloat(string name, float v) { _props[Shader.PropertyToID(name)] = v; }
 		public void SetFloat(int id, float v) { _props[id] = v; }
 		public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
 		public float GetFloat(int id) { return _props.TryGetValue(id, out object v) ? Convert.ToSingle(v) : 0f; }
 		public void SetInt(string name, int v) { _props[Shader.PropertyToID(name)] = (float)v; }
-		public void SetInt(int id, int v) { _props[id] = (float)v; }
-		public int GetInt(string name) { return (int)GetFloat(name); }
-		public void SetVector(string name, Vector4 v) { _props[Shader.PropertyToID(name)] = v; }
-		public Vector4 GetVector(string name) { return Get<Vector4>(Shader.PropertyToID(name)); }
-		public void SetTexture(string name, Texture t) { _props[Shader.PropertyToID(name)] = t; }
-		public void SetTexture(int id, Texture t) { _props[id] = t; }
-		public Texture GetTexture(string name) { return Get<Texture>(Shader.PropertyToID(name)); }
-		public Texture GetTexture(int id) { return Get<Texture>(id); }
 		public void EnableKeyword(string k) { _keywords.Add(k); }
 		public void DisableKeyword(string k) { _keywords.Remove(k); }
-		public bool IsKeywordEnabled(string k) { return _keywords.Contains(k); }
 	}
-
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
 
 	public class RenderTexture : Texture
 	{
 		public int depth;
-		public RenderTextureFormat format;
-		bool _created;
-		public static RenderTexture active;
 		public RenderTexture(int width, int height, int depth) { _w = width; _h = height; this.depth = depth; }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
-		public bool Create() { _created = true; return true; }
-		public bool IsCreated() { return _created; }
-		public void Release() { _created = false; }
 	}
 }
 
 namespace UnityEngine.Rendering
 {
-	public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
-	public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+	public enum BlendMode { Zero = 0, One = 1, OneMinusSrcAlpha = 10 }
 }

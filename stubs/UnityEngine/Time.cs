@@ -7,16 +7,9 @@ namespace UnityEngine
 		static float _scale = 1f;
 
 		public static float time => (float)_t;
-		public static float unscaledTime => (float)_unscaled;
-		public static float timeSinceLevelLoad => (float)_t;
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime => deltaTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime => (float)_t;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-		public static float realtimeSinceStartup => (float)System.Math.Max(Host._clock.Elapsed.TotalSeconds - _realBase, _unscaled);
-		public static float timeScale { get { return _scale; } set { _scale = value < 0 ? 0 : value; } }
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float dt)

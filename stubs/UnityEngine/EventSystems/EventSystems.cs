@@ -20,9 +20,6 @@ namespace UnityEngine.EventSystems
 
 	public abstract class AbstractEventData
 	{
-		protected bool m_Used;
-		public virtual void Use() { m_Used = true; }
-		public virtual bool used { get { return m_Used; } }
 	}
 
 	public class BaseEventData : AbstractEventData
@@ -33,9 +30,8 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public enum InputButton { Left = 0 }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public int pointerId;
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
@@ -94,13 +90,6 @@ namespace UnityEngine.EventSystems
 				if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
 			return null;
 		}
-
-		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-		{
-			GameObject go = GetEventHandler<T>(root);
-			if (go != null) Execute(go, eventData, callbackFunction);
-			return go;
-		}
 	}
 
 	public class EventSystem : UIBehaviour
@@ -116,12 +105,10 @@ namespace UnityEngine.EventSystems
 		internal static GameObject s_PointerOver;
 
 		GameObject m_Selected;
-		public GameObject currentSelectedGameObject { get { return m_Selected; } }
 
 		public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { m_Selected = selected; }
 
-		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
 		public bool IsPointerOverGameObject(int pointerId) { return s_PointerOver != null && s_PointerOver.activeInHierarchy; }
 
 		protected virtual void OnEnable() { s_Systems.Add(this); }

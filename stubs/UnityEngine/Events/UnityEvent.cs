@@ -7,7 +7,6 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
 
@@ -105,7 +104,6 @@ namespace UnityEngine.Events
 		List<PersistentCall> Persistent() { return m_PersistentCalls ?? (m_PersistentCalls = new List<PersistentCall>()); }
 
 		protected void AddCall(Delegate d) { if (d != null) (m_Calls ?? (m_Calls = new List<Delegate>())).Add(d); }
-		protected void RemoveCall(Delegate d) { if (m_Calls != null) m_Calls.Remove(d); }
 		public void RemoveAllListeners() { if (m_Calls != null) m_Calls.Clear(); }
 
 		protected Delegate[] InvokePersistent(object[] args)
@@ -120,23 +118,12 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 		public void Invoke() { foreach (Delegate d in InvokePersistent(new object[0])) ((UnityAction)d)(); }
 	}
 
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 		public void Invoke(T0 arg0) { foreach (Delegate d in InvokePersistent(new object[] { arg0 })) ((UnityAction<T0>)d)(arg0); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-		public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in InvokePersistent(new object[] { arg0, arg1 })) ((UnityAction<T0, T1>)d)(arg0, arg1); }
 	}
 }

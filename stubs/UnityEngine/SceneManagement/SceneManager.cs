@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; private set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
 		public event Action<AsyncOperation> completed;
 
@@ -29,9 +28,6 @@ namespace UnityEngine.SceneManagement
 	{
 		public string name { get; internal set; }
 		public bool isLoaded { get; internal set; }
-		public int buildIndex => -1;
-		public string path => name;
-		public bool IsValid() { return !string.IsNullOrEmpty(name); }
 	}
 
 	public static class SceneManager
@@ -42,13 +38,6 @@ namespace UnityEngine.SceneManagement
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
-		public static int sceneCount => _loaded.Count;
-		public static Scene GetActiveScene() { return new Scene { name = _active, isLoaded = _active != "" }; }
-		public static Scene GetSceneByName(string name) { return _loaded.Contains(name) ? new Scene { name = name, isLoaded = true } : default; }
-
-		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName, mode); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			if (!Host.HasScene(sceneName))

@@ -1,9 +1,9 @@
-// Stand-in for Unity's Canvas (UnityEngine) and its UI helpers CanvasScaler and GraphicRaycaster (UnityEngine.UI).
+// Stand-in for Unity's Canvas (UnityEngine): the UI root the scripts read.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay }
 
 	[RequireComponent(typeof(RectTransform))]
 	public class Canvas : Behaviour
@@ -18,13 +18,4 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-	public class CanvasScaler : UIBehaviour
-	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-		public ScaleMode uiScaleMode = ScaleMode.ConstantPixelSize;
-		public Vector2 referenceResolution = new Vector2(800, 600);
-		public float matchWidthOrHeight;
-	}
-
-	public class GraphicRaycaster : UIBehaviour { }
 }

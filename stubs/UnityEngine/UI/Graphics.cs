@@ -5,8 +5,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum TextAnchor { UpperLeft, MiddleLeft = 3, MiddleCenter }
+	public enum FontStyle { Normal, Bold, BoldAndItalic = 3 }
 }
 
 namespace UnityEngine.UI
@@ -18,7 +18,6 @@ namespace UnityEngine.UI
 		public bool raycastTarget = true;
 		public virtual Color color { get { return m_Color; } set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
 		public RectTransform rectTransform { get { return transform as RectTransform ?? GetComponent<RectTransform>(); } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 		public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
 		public virtual void SetLayoutDirty() { }
 		public virtual void SetVerticesDirty() { }
@@ -55,51 +54,22 @@ namespace UnityEngine.UI
 		{
 			get { float w = 0; foreach (string l in Lines) w = Math.Max(w, l.Length * CharWidth); return w; }
 		}
-
-		public virtual float preferredHeight
-		{
-			get
-			{
-				if (string.IsNullOrEmpty(m_Text)) return 0;
-				RectTransform rt = rectTransform;
-				float width = rt != null ? rt.rect.width : 0;
-				int lines = 0;
-				foreach (string l in Lines) lines += width > 0 ? Math.Max(1, (int)Math.Ceiling(l.Length * CharWidth / width)) : 1;
-				return lines * fontSize * lineSpacing;
-			}
-		}
 	}
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
+		public enum Type { Simple }
 		[SerializeField] Sprite m_Sprite;
-		Sprite m_OverrideSprite;
 		[SerializeField] float m_FillAmount = 1;
 		public Type type = Type.Simple;
 		public bool preserveAspect;
 
 		public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); } }
-		public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; SetAllDirty(); } }
-		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
-
-		public void SetNativeSize()
-		{
-			Sprite s = overrideSprite;
-			if (s != null) rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height);
-		}
 	}
 
 	public class RawImage : MaskableGraphic
 	{
 		[SerializeField] Texture m_Texture;
 		[SerializeField] Rect m_UVRect = new Rect(0, 0, 1, 1);
-		public Texture texture { get { return m_Texture; } set { if (m_Texture == value) return; m_Texture = value; SetAllDirty(); } }
-		public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; SetVerticesDirty(); } }
-
-		public void SetNativeSize()
-		{
-			if (m_Texture != null) rectTransform.sizeDelta = new Vector2(m_Texture.width * m_UVRect.width, m_Texture.height * m_UVRect.height);
-		}
 	}
 }

@@ -133,12 +133,5 @@ namespace UnityEngine
 			foreach (Text t in UiActive<Text>(t => !string.IsNullOrEmpty(t.text))) list.Add(t.text);
 			return list;
 		}
-
-		public static List<string> ActiveButtons()
-		{
-			var list = new List<string>();
-			foreach (Button b in UiActive<Button>(b => true)) list.Add(b.gameObject.name);
-			return list;
-		}
 	}
 }

@@ -8,7 +8,7 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
-		public enum MovementType { Unrestricted, Elastic, Clamped }
+		public enum MovementType { Unrestricted, Elastic }
 		[Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
 		public RectTransform content;
@@ -77,8 +77,6 @@ namespace UnityEngine.UI
 			get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
 			set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); }
 		}
-
-		public void StopMovement() { velocity = Vector2.zero; }
 
 		// Moves the content by a pointer delta on the enabled axes, clamped to the content's ends unless unrestricted.
 		void Scroll(Vector2 delta)
