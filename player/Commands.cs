@@ -239,6 +239,9 @@ public static class Commands
 	{
 		Text t = b.GetComponentInChildren<Text>();
 		if (t == null) t = b.GetComponent<Text>();
+		NotebookScreenItem item = b.GetComponent<NotebookScreenItem>(); // a picture-only evidence item: what its picture shows
+		if ((t == null || t.text.Length == 0) && item != null && !string.IsNullOrEmpty(item.shortDescription))
+			return item.shortDescription;
 		return t != null ? t.text.Replace("\n", " ") : string.Empty;
 	}
 }
