@@ -18,26 +18,13 @@ public class ReviewRequestExtras : MonoBehaviour
 		Debug.Log("[ReviewRequestExtras] ShowReviewRequest");
 
 		_isAskingIfPlayerLikesGame = askIfPlayerLikesGame;
-		if (askIfPlayerLikesGame)
+		NativeDialog.Instance.Show(new NativeDialog.Content
 		{
-			NativeDialog.Instance.Show(new NativeDialog.Content
-			{
-				title = ScriptLocalization.DoYouLikeGameTitle,
-				message = ScriptLocalization.DoYouLikeGameText,
-				buttonTitle = ScriptLocalization.YesWord,
-				cancelButtonTitle = ScriptLocalization.NoWord
-			}, gameObject.name);
-		}
-		else
-		{
-			NativeDialog.Instance.Show(new NativeDialog.Content
-			{
-				title = ScriptLocalization.ReviewRequestTitle,
-				message = ScriptLocalization.ReviewRequestText,
-				buttonTitle = ScriptLocalization.ReviewRequestRateButton,
-				cancelButtonTitle = ScriptLocalization.ReviewRequestLaterButton
-			}, gameObject.name);
-		}
+			title = askIfPlayerLikesGame ? ScriptLocalization.DoYouLikeGameTitle : ScriptLocalization.ReviewRequestTitle,
+			message = askIfPlayerLikesGame ? ScriptLocalization.DoYouLikeGameText : ScriptLocalization.ReviewRequestText,
+			buttonTitle = askIfPlayerLikesGame ? ScriptLocalization.YesWord : ScriptLocalization.ReviewRequestRateButton,
+			cancelButtonTitle = askIfPlayerLikesGame ? ScriptLocalization.NoWord : ScriptLocalization.ReviewRequestLaterButton
+		}, gameObject.name);
 	}
 
 	public void OnDialogReturn(string buttonTitle)
