@@ -17,7 +17,9 @@ public static class Commands
 		"  tap <place>           tap a place on the map (a Location by name); tap screen: the middle of the screen\n" +
 		"  type <field> <text>   type into an input field\n" +
 		"  drag <name> <dx> <dy> drag an object by that many pixels (the notebook's pages, the minigame's map)\n" +
-		"  key escape            press the back key\n" +
+		"  swipe <dx> <dy>       move one finger across the screen (pans the map, the AR view, turns a look-around view)\n" +
+		"  pinch <d>             move two fingers d pixels apart (d > 0) or together (zooms the map)\n" +
+		"  key escape|up|down    press the back key / hold an arrow key for a second\n" +
 		"  walk <n>              walk n steps (the pedometer counts them)\n" +
 		"  wait <seconds>        let time pass\n" +
 		"  answer <button>       answer the open dialog with a button title\n" +
@@ -43,9 +45,19 @@ public static class Commands
 				case "tap": return Settle(Tap(arg));
 				case "type": return Settle(Type(arg));
 				case "drag": return Settle(Drag(arg));
+				case "swipe": return Settle(Swipe(arg));
+				case "pinch": return Settle(Pinch(arg));
 				case "key":
+					if (arg.Equals("up", StringComparison.OrdinalIgnoreCase) || arg.Equals("down", StringComparison.OrdinalIgnoreCase))
+					{
+						KeyCode k = arg.Equals("up", StringComparison.OrdinalIgnoreCase) ? KeyCode.UpArrow : KeyCode.DownArrow;
+						Host.HoldKey(k, true);
+						Host.Run(1);
+						Host.HoldKey(k, false);
+						return Settle("Held the " + arg.ToLowerInvariant() + " arrow for 1 s.\n");
+					}
 					if (!arg.Equals("escape", StringComparison.OrdinalIgnoreCase) && !arg.Equals("back", StringComparison.OrdinalIgnoreCase))
-						return "Unknown key '" + arg + "': only escape.\n";
+						return "Unknown key '" + arg + "': escape, up or down.\n";
 					Host.PressKey(KeyCode.Escape);
 					Host.Run(0.4f); // the back button acts 0.2 s after the press
 					return "Pressed escape.\n";
@@ -92,6 +104,15 @@ public static class Commands
 	{
 		if (name.Length == 0)
 			return "click needs a button name; show lists them.\n";
+		// An object of a 3D scene is tapped, as on a device: a touch begins and ends on it, and the click comes with the end.
+		GameObject world = Host.Find(name);
+		if (world != null && world.GetComponent<RectTransform>() == null && Camera.main != null)
+		{
+			Vector2 at = Camera.main.WorldToScreenPoint(world.transform.position);
+			Host.Touch(at, TouchPhase.Began);
+			Host.Step();
+			Host.Touch(at, TouchPhase.Ended);
+		}
 		if (Host.Click(name))
 			return "Clicked " + name + ".\n";
 		// By name in another case, or by the label a player reads.
@@ -114,7 +135,7 @@ public static class Commands
 	{
 		if (place.Equals("screen", StringComparison.OrdinalIgnoreCase))
 		{
-			Host.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f));
+			Host.Tap(Middle);
 			return "Tapped the screen.\n";
 		}
 		foreach (Location l in Object.FindObjectsOfType<Location>())
@@ -153,6 +174,37 @@ public static class Commands
 		return "Dragged " + p[0] + ".\n";
 	}
 
+	static Vector2 Middle { get { return new Vector2(Screen.width / 2f, Screen.height / 2f); } }
+
+	static string Swipe(string arg)
+	{
+		string[] p = arg.Split(' ');
+		float dx, dy;
+		if (p.Length != 2 || !float.TryParse(p[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) || !float.TryParse(p[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+			return "swipe needs two numbers of pixels, e.g. swipe -200 0\n";
+		Host.Drag(Middle - new Vector2(dx, dy) / 2, Middle + new Vector2(dx, dy) / 2);
+		return "Swiped.\n";
+	}
+
+	// Two fingers on a line through the middle, each moving d/2 pixels (apart for d > 0); they never cross.
+	static string Pinch(string arg)
+	{
+		float d;
+		if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+			return "pinch needs a number of pixels, e.g. pinch 200 (apart) or pinch -200 (together)\n";
+		float from = Math.Max(150, 50 - d / 2);
+		const int steps = 5;
+		for (int i = 0; i <= steps + 1; i++)
+		{
+			float r = from + d / 2 * Math.Min(i, steps) / steps;
+			TouchPhase phase = i == 0 ? TouchPhase.Began : i > steps ? TouchPhase.Ended : TouchPhase.Moved;
+			Host.Touch(Middle - new Vector2(r, 0), phase, 0);
+			Host.Touch(Middle + new Vector2(r, 0), phase, 1);
+			Host.Step();
+		}
+		return "Pinched.\n";
+	}
+
 	static string Answer(string title)
 	{
 		NativeDialogPlugin.Dialog d = NativeDialogPlugin.Open;
@@ -170,7 +222,10 @@ public static class Commands
 		string screen = GUIController.Instance != null ? GUIController.Instance.CurrentScreenID.ToString() : "StartScreen (loading)";
 		if (StartScreen.Instance != null && StartScreen.Instance.gameObject.activeInHierarchy && GUIController.Instance == null)
 			screen = "StartScreen";
-		sb.Append("Screen: ").Append(screen).Append('\n');
+		sb.Append("Screen: ").Append(screen);
+		if (IosUiSupport.Instance != null) // the GUI chosen for the device
+			sb.Append(IosUiSupport.Instance.IsDeviceTablet ? " (tablet GUI, " : " (phone GUI, ").Append(Screen.orientation).Append(')');
+		sb.Append('\n');
 		NativeDialogPlugin.Dialog d = NativeDialogPlugin.Open;
 		if (d != null)
 			sb.Append("Dialog: ").Append(d).Append('\n');
@@ -191,11 +246,15 @@ public static class Commands
 			sb.Append("Map: at ").Append(m.CurrentLocation != null ? m.CurrentLocation.name : "?");
 			if (m.DestinationLocation != null)
 				sb.Append(", going to ").Append(m.DestinationLocation.name);
-			sb.Append(", steps ").Append(m.AvailableSteps).Append(". Places: ").Append(string.Join(", ", places)).Append('\n');
+			Camera view = m.GetComponent<CameraZoomPinch>().mapCamera;
+			sb.Append(", steps ").Append(m.AvailableSteps).Append(", view at ").Append((Vector2)view.transform.position).Append(" size ")
+				.Append(view.orthographicSize.ToString("0.#", CultureInfo.InvariantCulture)).Append(". Places: ").Append(string.Join(", ", places)).Append('\n');
 		}
 		GameObject wife = Host.Find("Wife"), spot = Host.Find("LightSpot");
 		if (wife != null && spot != null) // what the player sees in the search: where she stands from the light
 			sb.Append("Search: she is ").Append((Vector2)(wife.transform.position - spot.transform.position)).Append(" px from the light spot\n");
+		if (GUI.Drawn.Count > 0) // what the scripts' OnGUI drew in the last frame
+			sb.Append("GUI: ").Append(string.Join(" | ", GUI.Drawn)).Append('\n');
 		return sb.ToString();
 	}
 

@@ -8,6 +8,7 @@ using UnityEngine.XR.iOS;
 
 public static partial class Scenes
 {
+	public static bool ARSupported; // the device has ARKit (set by the start before the scenes load)
 	public const string CaseMap = "Case1/CaseMap", PathSegment = "Map/PathSegment", House = "Case1/hog/House";
 	const float MapScale = 0.25f; // the tables are in map-image pixels, the map in world units
 
@@ -73,8 +74,8 @@ public static partial class Scenes
 
 	static void BuildGameController(GameObject g)
 	{
-		// An Android phone: no ARKit, so "Both" scene modes play the 2D hidden-object scenes.
-		Set(C<GameController>(g), "stepsPerSecond", 2f, "distanceMultiplier", 0.8f, "_isARSupported", false);
+		// ARKit as the device has it (the start's --ar): "Both" scene modes play the AR hidden-object scenes, else the 2D ones.
+		Set(C<GameController>(g), "stepsPerSecond", 2f, "distanceMultiplier", 0.8f, "_isARSupported", ARSupported);
 		Set(C<LocalizationHandler>(Go("LocalizationHandler")), "FirstCaseToSync", 1, "LastCaseToSync", 1);
 	}
 

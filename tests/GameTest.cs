@@ -57,6 +57,7 @@ public abstract class GameTest : IDisposable
 	{
 		Host.Reset();
 		Host.RealTime = true;
+		Scenes.ARSupported = false;
 		try { Directory.Delete(_dataPath, true); } catch (IOException) { }
 	}
 }

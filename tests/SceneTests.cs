@@ -40,8 +40,8 @@ public class SceneTests : GameTest
 	// The morgue's hidden-object scene, after its conversation; ar plays it as a device with ARKit does.
 	static void MorgueHog(bool ar = false)
 	{
+		if (ar) Restart(() => Scenes.ARSupported = true);
 		StartCase(Play.Opens("Morgue", 12));
-		if (ar) typeof(GUIController).GetProperty("SceneMode").SetValue(GUIController.Instance, SceneModeEnum.Only3D);
 		Play.Enter("Morgue", 140);
 		Do("click Thank you, Doctor.");
 	}

@@ -145,7 +145,7 @@ public class ServiceTests : GameTest
 		Assert.Equal("ShowTutorial(\"MapOpened\")", Host.Find("ConsoleInputField").GetComponent<InputField>().text);
 
 		CrashReport.Add("boom");
-		Host.DrawGUI();
+		Host.Step(); // OnGUI runs every frame
 		Assert.Contains("Crash reports:", GUI.Drawn);
 		Assert.Equal(16, GUI.skin.label.fontSize); // GUITools sizes the crash-report GUI
 		Assert.Contains(GUI.Drawn, d => d.StartsWith("Crash: "));
@@ -168,11 +168,7 @@ public class ServiceTests : GameTest
 	[Fact]
 	public void Obb_MissingAtStart_ExplainsAndQuits()
 	{
-		Host.Reset();
-		Scenes.RegisterAll();
-		File.Delete(GooglePlayObbDownloadManager.MainObbPath);
-		Host.LoadScene(Scenes.StartScene);
-		Host.Step(3);
+		Restart(() => File.Delete(GooglePlayObbDownloadManager.MainObbPath)); // written once, into the new data folder
 		Assert.Equal(I2.Loc.ScriptLocalization.missing_resources_explanation, Dialog.message);
 		Do("answer " + Dialog.okButton);
 		Assert.True(Host.QuitRequested);

@@ -97,7 +97,6 @@ namespace UnityEngine
 			foreach (Component c in go._comps.ToArray()) if (Live(c)) Call(c, "OnMouseDown");
 		}
 		public static void SetFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
-		public static void DrawGUI() { Broadcast("OnGUI", null); }
 
 		public static GameObject Find(string name)
 		{
@@ -163,7 +162,7 @@ namespace UnityEngine
 			if (!act && c is MonoBehaviour mb) StopCo(mb, x => true);
 		}
 
-		static bool HasFrameMethods(Type t) { return FindMethod(t, "Start", 0) != null || FindMethod(t, "Update", 0) != null || FindMethod(t, "LateUpdate", 0) != null; }
+		static bool HasFrameMethods(Type t) { return FindMethod(t, "Start", 0) != null || FindMethod(t, "Update", 0) != null || FindMethod(t, "LateUpdate", 0) != null || FindMethod(t, "OnGUI", 0) != null; }
 
 		internal static MethodInfo FindMethod(Type type, string name, int argc)
 		{
@@ -394,6 +393,9 @@ namespace UnityEngine
 			RunCoroutines(false);
 			foreach (Component c in snap)
 				if (c._started && c._enabledCalled && Live(c)) Call(c, "LateUpdate");
+			GUI.Drawn.Clear(); // GUI.Drawn holds what this frame's OnGUI calls drew
+			foreach (Component c in snap)
+				if (c._started && c._enabledCalled && Live(c)) Call(c, "OnGUI");
 			_eofPhase = true;
 			RunCoroutines(true);
 			_eofPhase = false;

@@ -69,12 +69,12 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static GUISkin skin = new GUISkin();
-		// Host: captions of buttons to answer pressed (each once). Drawn: what OnGUI drew, latest last.
+		// Host: captions of buttons to answer pressed (each once). Drawn: what OnGUI drew in the last frame.
 		public static readonly HashSet<string> PressedButtons = new HashSet<string>();
 		public static readonly List<string> Drawn = new List<string>();
 		static GUI() { Host.OnReset += () => { PressedButtons.Clear(); Drawn.Clear(); }; }
 
-		internal static void Draw(string what) { if (Drawn.Count >= 500) Drawn.RemoveAt(0); Drawn.Add(what); }
+		internal static void Draw(string what) { Drawn.Add(what); }
 		internal static bool Press(string caption) { Draw("[" + caption + "]"); return caption != null && PressedButtons.Remove(caption); }
 	}
 

@@ -53,6 +53,12 @@ namespace UnityEngine
 			return transform.position + transform.rotation * new Vector3((v.x * 2 - 1) * hv.x, (v.y * 2 - 1) * hv.y, v.z);
 		}
 		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+			Vector2 hv = HalfView(l.z);
+			return new Vector3((l.x / hv.x + 1) / 2 * pixelWidth, (l.y / hv.y + 1) / 2 * pixelHeight, l.z);
+		}
 		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
 		public Ray ViewportPointToRay(Vector3 v)
 		{
