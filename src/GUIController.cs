@@ -574,9 +574,9 @@ public class GUIController : MonoBehaviour {
 
     // Used when the Notebook is being opened to change evidence/profiles, but by pressing the button at the top right corner instead of by pressing a response button
     private bool CheckForAndExecuteNotebookRelatedResponse() {
-        // Only runs its link search while the current screen is the start screen; on any other
+        // Only runs its link search while the current screen is the dialogue scene; on any other
         // screen it returns false.
-        if (this.CurrentScreenID != ScreenID.StartScreen)
+        if (this.CurrentScreenID != ScreenID.DialogueScene)
             return false;
 
         // get conv

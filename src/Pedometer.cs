@@ -541,10 +541,11 @@ System.DateTime _lastStartCountingTime = new System.DateTime(0);
 	{
 		// The sign must be read before the StepCounter getter runs, because that getter switches
 		// the detector to stopped on a negative value.
-		bool heavyBackgroundCall = _nativePedometer.StepCounter < 0;
+		int nativeStepCounter = _nativePedometer.StepCounter;
+		bool heavyBackgroundCall = nativeStepCounter < 0;
 		
 		int currentStepCounter = StepCounter; //Updated StepCounter
-		bool hasFullFiledTargetStepCount = currentStepCounter >= _stepToStop;
+		bool hasFullFiledTargetStepCount = Math.Abs(nativeStepCounter) >= _stepToStop;
 
 		Debug.Log("[Pedometer] The native pedometer has called Unity back. Step Counter: " + currentStepCounter + ". Focus: "+ _isAppOnFocus);
 		

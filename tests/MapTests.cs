@@ -181,13 +181,18 @@ public class MapTests : MapTest
 		Do("tap Police", "click WalkButton", "walk 60", "click GoButton", "click Continue", "wait 1", "walk 80", "wait 3",
 			"click EnterButton", "click Continue", "click Continue", "wait 1");
 		MapPath detour = Map.GetComponentsInChildren<MapPath>(true).First(p => p.name == Scenes.Detour);
-		if (!inTime) detour.timeLimit = 2; // seconds
+		detour.timeLimit = inTime ? 4 : 2; // seconds
 		Do("tap Morgue", "click WalkButton", "walk 156", "click GoButton", "click Continue", "wait 0.5");
 		Assert.Equal(detour, Map.CurrentPath);
-		Assert.Equal(inTime ? "3 minutes left" : "1 minutes left", Text("SubMessageText"));
+		Assert.Equal("1 minutes left", Text("SubMessageText"));
 		if (inTime)
 		{
-			Do("walk 104", "wait 5"); // the icon goes the 260 steps in 4 s
+			Do("walk 30", "focus off"); // then in the background past the timed callbacks at 50 and 75 %
+			Host.RealTime = true;
+			Do("wait 3.2");
+			Host.RealTime = false;
+			Assert.Contains("TriggerNotification: Hurry up | Only 1 minutes left to reach MORGUE!", NotificationPlugin.Calls);
+			Do("walk 74", "focus on", "wait 5"); // the icon goes the 260 steps in 4 s
 			Assert.Equal(1, Var("Hale_Favour"));
 			Assert.Equal("Morgue", Map.CurrentLocation.name);
 			return;

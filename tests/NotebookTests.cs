@@ -101,6 +101,16 @@ public class NotebookTests : StoryTest
 	}
 
 	[Fact]
+	public void NotebookButtonInInterrogationOffersTheChoice()
+	{
+		Conversation(14, Evidence12);
+		Do("click NotesButton", "wait 1");
+		Use(NotebookItemTypes.ITEM, 2);
+		Assert.Equal(2, Var("chooseEvidence"));
+		Assert.Contains("My receipt... Yes, I sold him meat that night.", Texts());
+	}
+
+	[Fact]
 	public void WrongKindOfItemShowsMessageAndKeepsChoosing()
 	{
 		Conversation(14, Evidence12 + "; Actor[\"Inspector_Gray\"].known = true");
