@@ -31,6 +31,9 @@ public class ServiceTests : GameTest
 		Do("tap START");
 		Assert.Equal(I2.Loc.ScriptLocalization.fullGame_contentGate, Dialog.message);
 		Assert.False(Up("StepCounterPanel"));
+		PlayerPrefs.SetInt("EpicPrefs.e.PremiumUnlocked", 1); // written by hand, not encrypted
+		Restart();
+		Assert.False(IAPController.Instance.IsPremiumUnlocked);
 	}
 
 	[Fact]
