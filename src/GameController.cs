@@ -211,9 +211,7 @@ public class GameController : MonoBehaviour
 
 	public void SetLocationRevealed(string locationName, bool revealed)
 	{
-		if (!revealed)
-			_revealedLocations.Remove(locationName);
-		else if (!_revealedLocations.Contains(locationName))
+		if (!_revealedLocations.Contains(locationName))
 			_revealedLocations.Add(locationName);
 	}
 

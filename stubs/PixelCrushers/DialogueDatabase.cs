@@ -53,8 +53,6 @@ namespace PixelCrushers.DialogueSystem
 	[Serializable]
 	public class Link
 	{
-		public int originConversationID;
-		public int originDialogueID;
 		public int destinationConversationID;
 		public int destinationDialogueID;
 	}

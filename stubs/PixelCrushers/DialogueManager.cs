@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace PixelCrushers.DialogueSystem
 {
-	public enum DatabaseResetOptions { RevertToDefault, KeepAllLoaded }
+	public enum DatabaseResetOptions { KeepAllLoaded }
 
 	public class DialogueManager : MonoBehaviour
 	{
@@ -91,11 +91,6 @@ namespace PixelCrushers.DialogueSystem
 		// Variables back to their initial values, actors and items to their database fields.
 		public static void ResetDatabase(DatabaseResetOptions databaseResetOptions = DatabaseResetOptions.KeepAllLoaded)
 		{
-			if (databaseResetOptions == DatabaseResetOptions.RevertToDefault)
-			{
-				_databases.Clear();
-				if (_instance != null && _instance.initialDatabase != null) _databases.Add(_instance.initialDatabase);
-			}
 			_master = null;
 			Lua.ResetTables();
 			foreach (DialogueDatabase db in _databases) LoadIntoLua(db, true);

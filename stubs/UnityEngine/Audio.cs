@@ -8,9 +8,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		// What was started, for tests: clip names of Play and PlayOneShot calls.
 		public List<string> Played = new List<string>();

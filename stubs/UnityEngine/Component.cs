@@ -39,8 +39,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCo(this, routine, null); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) Host.StopCo(this, c => c == routine); }
 		public void StopAllCoroutines() { Host.StopCo(this, c => true); }

@@ -111,17 +111,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, true, includeInactive); return l.ToArray(); }
 
-		public Component GetComponentInParent(Type type, bool includeInactive)
-		{
-			for (Transform t = _tr; t != null; t = t._parent)
-				if (includeInactive || t._go.activeInHierarchy)
-				{
-					Component c = t._go.GetComponent(type);
-					if (c != null) return c;
-				}
-			return null;
-		}
-
 		void Collect<T>(List<T> into, bool deep, bool includeInactive)
 		{
 			var l = new List<Component>();

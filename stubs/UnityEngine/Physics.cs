@@ -17,7 +17,7 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
-		public bool isKinematic, useGravity = true;
+		public bool isKinematic;
 		public RigidbodyConstraints constraints;
 		public Vector3 velocity, angularVelocity;
 

@@ -4,23 +4,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1 }
-	public enum LightType { Spot = 0, Point = 2 }
-
 	public class Camera : Behaviour
 	{
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public int cullingMask = -1;
 		public RenderTexture targetTexture;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public float depth;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public int RenderCount;
 
 		public static Camera main
 		{
@@ -64,18 +56,14 @@ namespace UnityEngine
 
 	public class Light : Behaviour
 	{
-		public LightType type = LightType.Point;
-		public float intensity = 1f;
 		public Color color = Color.white;
 		public float range = 10f;
-		public float spotAngle = 30f;
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		Material[] _shared = new Material[0];
 		bool _instanced;
 
@@ -106,16 +94,12 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 
 	public class LineRenderer : Renderer
 	{
 		Vector3[] _pos = new Vector3[0];
 		public bool useWorldSpace = true;
-		public bool loop;
-		public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
-		public Color startColor = Color.white, endColor = Color.white;
 
 		public int positionCount { get { return _pos.Length; } set { Array.Resize(ref _pos, Math.Max(0, value)); } }
 		public void SetPosition(int index, Vector3 position) { _pos[index] = position; }

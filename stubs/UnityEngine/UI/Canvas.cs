@@ -3,16 +3,12 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay }
-
 	[RequireComponent(typeof(RectTransform))]
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
 		public Camera worldCamera;
 		public int sortingOrder;
 		public bool overrideSorting;
-		public float scaleFactor = 1;
 	}
 }
 

@@ -15,7 +15,6 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		[SerializeField] protected Color m_Color = Color.white;
-		public bool raycastTarget = true;
 		public virtual Color color { get { return m_Color; } set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
 		public RectTransform rectTransform { get { return transform as RectTransform ?? GetComponent<RectTransform>(); } }
 		public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
@@ -26,7 +25,6 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable = true;
 	}
 
 	public class Text : MaskableGraphic
@@ -37,8 +35,6 @@ namespace UnityEngine.UI
 		public FontStyle fontStyle = FontStyle.Normal;
 		public TextAnchor alignment = TextAnchor.UpperLeft;
 		public bool supportRichText = true;
-		public bool resizeTextForBestFit;
-		public float lineSpacing = 1;
 
 		public virtual string text
 		{
@@ -62,7 +58,6 @@ namespace UnityEngine.UI
 		[SerializeField] Sprite m_Sprite;
 		[SerializeField] float m_FillAmount = 1;
 		public Type type = Type.Simple;
-		public bool preserveAspect;
 
 		public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); } }
 	}
