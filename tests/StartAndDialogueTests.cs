@@ -8,7 +8,6 @@ using PixelCrushers.DialogueSystem;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.EventSystems;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -84,7 +83,7 @@ public class StartAndDialogueTests : StoryTest
 	}
 
 	[Fact]
-	public void StartButtonsFollowSavedGameAndFullGame()
+	public void StartButtonsFollowSavedGame()
 	{
 		NewCase();
 		Do("click SkipIntroButton", "click ContinueButton"); // the intro ends on the map, which saves
@@ -92,12 +91,6 @@ public class StartAndDialogueTests : StoryTest
 		Restart();
 		Assert.Equal("Continue sample", Text("ContinueButton"));
 		Assert.Equal("Restart sample", Text("NewCaseButton"));
-		StoreStandIn.SucceedNextPurchase();
-		Do("click UnlockFullGameButton");
-		Do("answer " + NativeDialogPlugin.Open.okButton, "wait 1"); // the price
-		Assert.False(Up("UnlockFullGameButton"));
-		Assert.Equal("Continue", Text("ContinueButton"));
-		Assert.Equal("Restart case", Text("NewCaseButton"));
 	}
 
 	[Fact]
