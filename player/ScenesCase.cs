@@ -8,7 +8,7 @@ using UnityEngine.XR.iOS;
 
 public static partial class Scenes
 {
-	public const string CaseMap = "Case1/CaseMap", PathSegment = "Map/PathSegment", House = "Case1/hog/House";
+	public const string CaseMap = "Case1/CaseMap", PathSegment = "Map/PathSegment", House = "Case1/hog/House", RotateCamera = "Case1/hog/RotateCamera";
 	const float MapScale = 0.25f; // the tables are in map-image pixels, the map in world units
 
 	// Case 1's places (map position; NewspaperBoy, Police and Morgue are free, the others behind the full-game gate).
@@ -58,6 +58,8 @@ public static partial class Scenes
 		Host.RegisterPrefab(PathSegment, () => { GameObject g = Go("PathSegment"); C<LineRenderer>(g).positionCount = 2; return g; });
 		Host.RegisterPrefab(CaseMap, BuildCaseMap);
 		Host.RegisterPrefab(House, () => { GameObject g = Go("House"); C<MeshRenderer>(g); return g; });
+		// The 2D scenes' look-around camera: a finger's drag turns it.
+		Host.RegisterPrefab(RotateCamera, () => { GameObject g = Go("RotateCamera"); C<Camera>(g); C<SmoothMouseLook>(g); return g; });
 		foreach (string h in HogScenes)
 		{
 			string hog = h;
@@ -184,6 +186,7 @@ public static partial class Scenes
 			Image img = Img(root, it.name, "Case1/evidence/Evidence" + (it.id + HogIdOffset(name)));
 			SearchingItem si = C<SearchingItem>(img.gameObject);
 			si.id = it.id + HogIdOffset(name);
+			C<Rigidbody>(img.gameObject); // the scene opens with the first item brought into the camera's view, held at that height
 		}
 		ClickableObject drawer = C<ClickableObject>(Img(root, "Drawer", "Case1/hog/Drawer").gameObject);
 		drawer.InitialState = false;
@@ -200,6 +203,7 @@ public static partial class Scenes
 		ss.ipadNonAR = pad;
 		ss.defNonAr = phone;
 		ss.isARKitScene = false;
+		ss.RotateCamera = ss.RotateCameraAndroid = ss.RotateCameraIOS = Resources.Load<GameObject>(RotateCamera).GetComponent<Camera>();
 		ss.CameraPosition = new Vector3(0, 1.6f, -5);
 		return root;
 	}
@@ -258,17 +262,34 @@ public static partial class Scenes
 			hide.evidenceSwith = light;
 			si.hideObjectOnClick = hide;
 		}
-		GameObject door = Go("Door", scene);
+		GameObject door = Shape("Door", scene);
 		C<BoxCollider>(door);
 		DoorOpenScript ds = C<DoorOpenScript>(door);
 		ds.target = door.transform;
 		ds.doorOpenSound = Audio(door, "Sounds/DoorOpen");
 		ds.doorCloseSound = Audio(Go("DoorClose", door), "Sounds/DoorClose");
 		ds.timerAndClickCounter = timer;
-		GameObject cabinet = Go("Cabinet", scene);
+		GameObject cabinet = Shape("Cabinet", scene);
 		C<BoxCollider>(cabinet);
-		Set(C<AnimationTriggerOnClick>(cabinet), "animator", C<Animator>(cabinet), "onEndAnimation", C<Animator>(Go("CabinetContent", cabinet)),
+		Animator cabinetAnim = C<Animator>(cabinet);
+		cabinetAnim.AddEvent("Open", "NextAnimtionTrigger", 1f); // the opening clip's event: the content's animation follows it
+		Set(C<AnimationTriggerOnClick>(cabinet), "animator", cabinetAnim, "onEndAnimation", C<Animator>(Go("CabinetContent", cabinet)),
 			"timerAndClickCounter", timer, "soundOnStart", Audio(cabinet, "Sounds/DoorOpen"));
+		// The placement preview: the scene's shapes, made see-through when it shows.
+		foreach (GameObject s in new[] { door, cabinet })
+			Shape(s.name, ghost).transform.localPosition = s.transform.localPosition;
+		// The blue light lies in the scene to be found once the round runs: a tap switches it on, with its first-pickup prompt.
+		GameObject pickup = Shape("BlueLight", scene);
+		C<BoxCollider>(pickup);
+		ClickableObject lightPickup = C<ClickableObject>(pickup);
+		lightPickup.active = false;
+		lightPickup.OnClick = new UnityEngine.Events.UnityEvent();
+		lightPickup.OnPositiveClick = new UnityEngine.Events.UnityEvent();
+		lightPickup.OnNegativeClick = new UnityEngine.Events.UnityEvent();
+		lightPickup.OnClick.AddPersistentListener(light, "ChangeSwitchState", true);
+		lightPickup.OnClick.AddPersistentListener(light, "ShowPrompt");
+		lightPickup.OnClick.AddPersistentListener(root.GetComponent<HogEventLog>(), "BlueLightCollected");
+		lightPickup.OnClick.AddPersistentListener(pickup, "SetActive", false);
 
 		ARKitSceneSpawnOnTouch spawn = C<ARKitSceneSpawnOnTouch>(root);
 		spawn.scene = scene;
@@ -302,7 +323,7 @@ public static partial class Scenes
 			GameObject pos = pick._positioning[i] = UI("Positioning", u, false);
 			Btn(pos, "ScaleUpButton", null, null, null, "+");
 			Btn(pos, "ScaleDownButton", null, null, null, "-");
-			On(Btn(pos, "StartHogButton", timer, "StartTimerAndClickCounter", null, "Start"), ss, "StartARKitScene");
+			On(On(Btn(pos, "StartHogButton", timer, "StartTimerAndClickCounter", null, "Start"), ss, "StartARKitScene"), root.GetComponent<HogEventLog>(), "OnStartPressed");
 			GameObject run = pick._runningCtrls[i] = UI("RunningControls", u, false);
 			Button lb = Btn(run, "LightButton", light, "EnableLightForDuration", null, "Blue light", null, false);
 			On(lb, root.GetComponent<HogEventLog>(), "LightButtonTapped");
@@ -315,6 +336,9 @@ public static partial class Scenes
 			GameObject fin = pick._final[i] = UI("FinalStats", u, false);
 			Txt(fin, "FinalText", "All evidence found");
 			pick._lightPickupPrompt[i] = Txt(u, "LightPickupPrompt", "You found a blue light! Tap it to reveal hidden traces.", null, false).gameObject;
+			// The layout's prompt (the one HogUIPicker gives the switch) shows on the pickup, until the light is first used.
+			lightPickup.OnClick.AddPersistentListener(pick._lightPickupPrompt[i], "SetActive", true);
+			On(lb, pick._lightPickupPrompt[i], "SetActive", false);
 		}
 		pick._reg_timers = new[] { Txt(pick._runningCtrls[0], "TimerText") };
 		pick._reg_tapCounters = new[] { Txt(pick._runningCtrls[0], "TapCounterText") };
@@ -340,7 +364,7 @@ public static partial class Scenes
 		light.arkitCamera = cam;
 		light.framesToPrewarm = 2;
 		light.fakeRenderTextureForPrewarm = new RenderTexture(16, 16, 0);
-		light.switchEnabledOnStart = true;
+		light.switchEnabledOnStart = false;
 		light.lighOnDuration = 5;
 		spot.arkitCamera = cam;
 		spot.rotator = Go("Rotator", spot.gameObject).transform;
@@ -356,8 +380,16 @@ public static partial class Scenes
 		ss.evdSpotlight = spot;
 		ss.InfoText = pick._info[0];
 		ss.UICanvas = canvas.GetComponent<Canvas>();
-		ss.InteractableObjects = new ClickableObject[0];
+		ss.InteractableObjects = new[] { lightPickup };
 		return root;
+	}
+
+	// A shape of the scene: a mesh with its material.
+	static GameObject Shape(string name, GameObject parent)
+	{
+		GameObject g = Go(name, parent);
+		C<MeshRenderer>(g).materials = new[] { new Material(Shader.Find("Standard")) };
+		return g;
 	}
 
 	static GlowingAnim Glow(GameObject g)

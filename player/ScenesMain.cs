@@ -82,10 +82,13 @@ public static partial class Scenes
 		sc.ExpressionFadeDuration = 0.5f;
 	}
 
-	// A dialogue UI skin; the regular one scrolls its history and reports the chosen response (ScrollableDialogueContent).
+	// A dialogue UI skin. The regular one reports the chosen response and is the scrolling content of a root ScrollRect
+	// (DialogueScroll): its ScrollableDialogueContent, which SceneController finds on the skin, moves it until its end
+	// (ReferencePos) sits at the lower edge of a fixed marker outside it (ReferenceTop), so the history scrolls up.
 	static GameObject Skin(GameObject parent, string name, bool scrolling)
 	{
-		GameObject g = UI(name, parent, scrolling);
+		GameObject scroll = scrolling ? UI("DialogueScroll", parent) : parent;
+		GameObject g = UI(name, scroll, scrolling);
 		UnityUIDialogueUI ui = C<UnityUIDialogueUI>(g);
 		GameObject panel = UI("DialoguePanel", g);
 		ui.dialoguePanel = panel;
@@ -102,15 +105,18 @@ public static partial class Scenes
 		ui.continueButton = Btn(panel, "ContinueButton", null, null, null, "Continue", "ContinueWord");
 		if (!scrolling)
 			return g;
-		ScrollRect sr = C<ScrollRect>(g);
-		sr.content = content.GetComponent<RectTransform>();
+		ScrollRect sr = C<ScrollRect>(scroll);
+		sr.content = g.GetComponent<RectTransform>();
 		sr.vertical = true;
 		sr.horizontal = false;
 		ScrollableDialogueContent sdc = C<ScrollableDialogueContent>(g);
 		On(tmpl, sdc, "OnResponseSelected", tmpl.gameObject);
+		RectTransform end = UI("ReferencePos", g).GetComponent<RectTransform>(), top = UI("ReferenceTop", scroll).GetComponent<RectTransform>();
+		end.localPosition = new Vector3(0, -panel.GetComponent<RectTransform>().sizeDelta.y / 2, 0); // the skin's lower edge at its settled height, the panel's
+		top.localPosition = new Vector3(0, 25, 0);
 		GameObject blocker = UI("TouchBlockerRoot", g, false); // shown with the decoys while a chosen response scrolls up
-		Set(sdc, "_dialoguePanel", panel.GetComponent<RectTransform>(), "_referencePosObject", UI("ReferencePos", content).GetComponent<RectTransform>(),
-			"_referenceTopObject", UI("ReferenceTop", content).GetComponent<RectTransform>(), "_currentDialogueText", ui.subtitleText,
+		Set(sdc, "_dialoguePanel", panel.GetComponent<RectTransform>(), "_referencePosObject", end,
+			"_referenceTopObject", top, "_currentDialogueText", ui.subtitleText,
 			"_prevDialogueText", prev, "_currentDialogueTextDecoy", Txt(blocker, "DialogueTextDecoy"), "_responseTextDecoy", Txt(blocker, "ResponseTextDecoy"),
 			"_touchBlocker", Img(blocker, "TouchBlocker").gameObject, "_textCover", Add<RawImage>("TextCover", g), "_rootScrollRect", sr);
 		return g;
@@ -278,7 +284,7 @@ public static partial class Scenes
 		Button b = Btn(g, "MinigameButton", null, null, null, "Cancel", null);
 		On(b, g.AddComponent<FindWifeMinigame>(), "OnCancelPressed");
 		Set(g.GetComponent<FindWifeMinigame>(), "_backgroundMap", drag, "_wifeImage", wife, "_buttonText", Lbl(b),
-			"_instructionsText", C<GlowingAnim>(ins.gameObject), "_instructionsText_2", C<GlowingAnim>(ins2.gameObject),
+			"_instructionsText", Glow(ins.gameObject), "_instructionsText_2", Glow(ins2.gameObject), // they fade their text's colour
 			"_congratsText", Txt(g, "CongratsText", "You found her! A free ride for you.", null, false), "_hint", Img(g, "Hint", "Map/Hint", false),
 			"_lightSpotRadius", 148, "_wifePosCandidates", new[] { new Vector2(400, 300), new Vector2(-500, 200), new Vector2(300, -450) },
 			"_instructionsDuration", 5f, "_stepCounterPanel", s);
@@ -293,19 +299,26 @@ public static partial class Scenes
 		ScrollRect sr = C<ScrollRect>(scroll);
 		sr.horizontal = true;
 		sr.vertical = false;
+		// The pages lie side by side in content three pages wide, the first in view: the snap scrolls it to 0, 0.5 and 1.
+		const float W = 1000;
+		scroll.GetComponent<RectTransform>().sizeDelta = new Vector2(W, 1600);
 		GameObject content = UI("Content", scroll);
 		sr.content = content.GetComponent<RectTransform>();
+		sr.content.sizeDelta = new Vector2(3 * W, 1600);
+		sr.content.localPosition = new Vector3(W, 0, 0);
 		string[] pages = { "ToDoList", "EvidenceList", "ProfileList" }, types = { "todo", "evidence", "actors" };
 		var screens = new NotebookScreenContent[3];
 		for (int i = 0; i < 3; i++)
 		{
 			screens[i] = Add<NotebookScreenContent>(pages[i], content);
 			screens[i].screenType = types[i];
+			screens[i].GetComponent<RectTransform>().sizeDelta = new Vector2(W, 1600);
+			screens[i].transform.localPosition = new Vector3((i - 1) * W, 0, 0);
 			Button item = Btn(screens[i].gameObject, "Item", null, null, null, "");
 			NotebookScreenItem it = C<NotebookScreenItem>(item.gameObject);
 			it.textItem = Lbl(item);
 			it.secondTextItem = Txt(item.gameObject, "SecondText");
-			it.iconItem = Img(item.gameObject, "Icon", null, false);
+			it.iconItem = Img(item.gameObject, "Icon"); // shown: the task page switches it to mark a done task, the others show their picture in it
 			it.statusBar = Add<RawImage>("StatusBar", item.gameObject);
 			it.type = i == 0 ? NotebookItemTypes.TODO : i == 1 ? NotebookItemTypes.ITEM : NotebookItemTypes.PROFILE;
 			On(item, nb, "showDetails", it);
@@ -359,7 +372,7 @@ public static partial class Scenes
 		On(tmpl, cs, "OnCaseButtonPressed", tmpl.gameObject);
 		Txt(tmpl.gameObject, "CaseButtonTitleText");
 		Txt(tmpl.gameObject, "Installed", "Installed");
-		Back(g, "CaseSelectionBackButton", gui, "ShowStartScreen");
+		On(Back(g, "CaseSelectionBackButton", gui, "ShowStartScreen"), _quitOnEscape, "SetActive", true);
 		GameObject sel = UI("CaseSelectedScreen", g, false);
 		Set(cs, "_caseButtonTemplate", tmpl, "_caseSelectedScreen", sel, "_caseSelectedNumberText", Txt(sel, "CaseNumberText"),
 			"_caseSelectedTitleText", Txt(sel, "CaseTitleText"), "_caseSelectedImageParallax", Img(sel, "CaseImageParallax"),
@@ -385,7 +398,7 @@ public static partial class Scenes
 			"_optQuestsCounterText2", Txt(g, "OptQuestsCounterText2"), "_optQuestsChildBar2", Bar(g, "OptQuestsBar2"),
 			"_optQuestItemTitleTemplateText", Txt(opt, "OptQuestTitle"), "_optQuestItemDescTemplateText", Txt(opt, "OptQuestDesc"),
 			"_mainQuestItemTemplateText", Txt(main, "MainQuest"), "_unfinishedQuestColor", new Color(0.5f, 0.5f, 0.5f, 1));
-		Back(g, "CaseReportBackButton", gui, "LeaveCaseReportScreen");
+		On(Back(g, "CaseReportBackButton", gui, "LeaveCaseReportScreen"), _quitOnEscape, "SetActive", true);
 		return g;
 	}
 
@@ -403,7 +416,7 @@ public static partial class Scenes
 	{
 		GameObject g = UI("CreditsScreen", root, false);
 		Txt(g, "CreditsText", "A detective story you play by walking.", "Credits");
-		Back(g, "CreditsBackButton", g, "SetActive", false);
+		On(Back(g, "CreditsBackButton", g, "SetActive", false), _quitOnEscape, "SetActive", true);
 		return g;
 	}
 
@@ -422,7 +435,7 @@ public static partial class Scenes
 			On(b, ls, "OnLanguageSelected", codes[i]);
 		}
 		Set(ls, "_langButtons", texts);
-		Back(g, "LanguageBackButton", g, "SetActive", false);
+		On(Back(g, "LanguageBackButton", g, "SetActive", false), _quitOnEscape, "SetActive", true);
 		return g;
 	}
 }

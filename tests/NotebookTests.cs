@@ -71,10 +71,12 @@ public class NotebookTests : StoryTest
 		Swipe(-300);
 		Swipe(-300); // no page past the last
 		Assert.Equal(2, Page());
+		Assert.Equal(1f, Host.Find("NotebookScroll").GetComponent<ScrollRect>().horizontalNormalizedPosition);
 		Swipe(20); // too short: snaps back
 		Assert.Equal(2, Page());
 		Tap(Item(NotebookItemTypes.PROFILE, 3));
 		Assert.Equal("Inspector Gray", Text("DetailsTitle"));
+		Assert.True(Item(NotebookItemTypes.PROFILE, 3).iconItem.gameObject.activeInHierarchy); // his picture shows in the list
 		Assert.StartsWith("A tired inspector", Text("DetailsProfileText"));
 		Assert.True(Up("ProfileImage") && !Up("EvidenceImage"));
 		Do("click DetailsCloseButton", "click NotebookCloseButton");

@@ -52,6 +52,11 @@ public class SceneTests : GameTest
 		MorgueHog();
 		Assert.Equal(ScreenID.Evidence, GUIController.Instance.CurrentScreenID);
 		Assert.False(Play.Row("Butcher's receipt").check);
+		Do("wait 1");
+		Transform cam = Host.Find("RotateCamera(Clone)").transform; // the look-around camera: the first item comes into its view, a drag turns it
+		Assert.True(Vector3.Angle(cam.forward, Host.Find("Evidence3").transform.position - cam.position) < 30);
+		Host.Drag(new Vector2(540, 960), new Vector2(500, 960));
+		Assert.NotEqual(Quaternion.identity, cam.rotation);
 
 		Do("click Drawer", "click Drawer"); // its clicks reach its animator through the relay
 		Assert.Equal(new[] { "Open", "Close" }, Host.Find("Drawer").GetComponent<Animator>().Triggers);
@@ -80,6 +85,7 @@ public class SceneTests : GameTest
 		Assert.False(Up("iPadUI"));
 		Do("wait 6");
 		Assert.True(Up("TapToPlace"));
+		Assert.Equal(0.4f, Host.Find("TransparentScene").GetComponentInChildren<MeshRenderer>().material.GetColor("_Color").a); // the preview is see-through
 
 		Do("tap screen");
 		Assert.True(Up("ARScene"));
@@ -88,6 +94,7 @@ public class SceneTests : GameTest
 		Assert.Equal(1.1f, Host.Find("ARScene").transform.localScale.x, 3);
 
 		Do("click StartHogButton", "tap screen", "tap screen");
+		Assert.NotNull(Play.Event("INTRO_AR_START"));
 		Assert.True(Up("RunningControls"));
 		Assert.Equal("Taps: 5/7", Text("TapCounterText"));
 
@@ -101,7 +108,10 @@ public class SceneTests : GameTest
 		Assert.True(rotator.GetChild(0).gameObject.activeInHierarchy); // and shows
 		Do("wait 0.2");
 		Assert.NotEqual(0f, rotator.localEulerAngles.y);
-		Assert.False(Up("Evidence3"));
+		Assert.False(Up("Evidence3") || Up("LightButton")); // the light is to be found first
+		Do("click BlueLight");
+		Assert.True(Up("LightPickupPrompt"));
+		Assert.NotNull(Play.Event("INTRO_AR_LIGHT_COLLECTED"));
 		Do("click LightButton");
 		Assert.True(Up("Evidence3"));
 		Assert.True(Host.Find("ARCamera").GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().enabled);
@@ -235,5 +245,6 @@ public class SceneTests : GameTest
 		Assert.NotEqual(from, rig.position);
 		Do("wait 3");
 		Assert.True(Vector3.Distance(cam.position, rig.position) < 0.01f && cam.position != from);
+		Assert.Equal("Take 001", Host.Find("CabinetContent").GetComponent<Animator>().CurrentState); // the opening clip's event plays it
 	}
 }

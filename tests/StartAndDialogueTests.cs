@@ -190,6 +190,7 @@ public class StartAndDialogueTests : StoryTest
 		Assert.True(sc.backImage.gameObject.activeSelf && sc.backImage.sprite != null);
 		Do("click Glad to help, Inspector.", "wait 1");
 		Assert.Equal(1, Var("Gray_Favour"));
+		float y = Host.Find("RegularSkin").transform.position.y;
 		string history = Text("PrevDialogueText");
 		Assert.Contains("A man was found dead at the docks", history);
 		Assert.Contains(">Glad to help, Inspector.</color>", history);
@@ -197,6 +198,7 @@ public class StartAndDialogueTests : StoryTest
 		GameController.Instance.GoToConversation(11, -1f); // Gray again: his face shows the favour
 		Do("wait 1");
 		Assert.True(sc.backExpression.gameObject.activeSelf);
+		Assert.Equal(y, Host.Find("RegularSkin").transform.position.y); // the skin scrolls into place and stays there
 	}
 
 	[Fact]
@@ -268,6 +270,8 @@ public class BackButtonTests : StoryTest
 		Assert.True(Up("CaseSelectionScreen"));
 		Assert.True(Sent("CaseSelectionStayTime"));
 		Do("key escape");
-		Assert.False(Up("CaseSelectionScreen"));
+		Assert.False(Up("CaseSelectionScreen") || Host.QuitRequested);
+		Do("key escape"); // on the start screen
+		Assert.True(Host.QuitRequested);
 	}
 }
