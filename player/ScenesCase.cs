@@ -191,9 +191,6 @@ public static partial class Scenes
 		}
 		ClickableObject drawer = C<ClickableObject>(Img(root, "Drawer", "Case1/hog/Drawer").gameObject);
 		drawer.InitialState = false;
-		drawer.OnClick = new UnityEngine.Events.UnityEvent();
-		drawer.OnPositiveClick = new UnityEngine.Events.UnityEvent();
-		drawer.OnNegativeClick = new UnityEngine.Events.UnityEvent();
 		AnimatorMediator relay = C<AnimatorMediator>(drawer.gameObject); // the drawer's clicks set its animator's triggers
 		relay.animator = C<Animator>(drawer.gameObject);
 		drawer.OnNegativeClick.AddPersistentListener(relay, "SetTrigger", "Open");
@@ -284,9 +281,6 @@ public static partial class Scenes
 		C<BoxCollider>(pickup);
 		ClickableObject lightPickup = C<ClickableObject>(pickup);
 		lightPickup.active = false;
-		lightPickup.OnClick = new UnityEngine.Events.UnityEvent();
-		lightPickup.OnPositiveClick = new UnityEngine.Events.UnityEvent();
-		lightPickup.OnNegativeClick = new UnityEngine.Events.UnityEvent();
 		lightPickup.OnClick.AddPersistentListener(light, "ChangeSwitchState", true);
 		lightPickup.OnClick.AddPersistentListener(light, "ShowPrompt");
 		lightPickup.OnClick.AddPersistentListener(root.GetComponent<HogEventLog>(), "BlueLightCollected");

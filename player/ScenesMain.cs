@@ -248,7 +248,7 @@ public static partial class Scenes
 		ButtonSpriteToggle toggle = C<ButtonSpriteToggle>(freeClose.gameObject);
 		toggle.OffStateImg = Img(freeClose.gameObject, "OffState").gameObject;
 		toggle.OnStateImg = Img(freeClose.gameObject, "OnState", null, false).gameObject;
-		(toggle.OnClick = new UnityEngine.Events.UnityEvent()).AddPersistentListener(s, "CloseBoosterShop");
+		toggle.OnClick.AddPersistentListener(s, "CloseBoosterShop");
 		On(freeClose, toggle, "OnButtonPress");
 
 		Set(s, "_panel", panel, "_fourBtnPanel", four, "_waitXMinutesButton", wait, "_waitXMinutesButtonText", Lbl(wait),

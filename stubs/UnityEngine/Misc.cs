@@ -1,5 +1,5 @@
-// Stand-in for Unity's engine: Screen, SystemInfo, Handheld, CrashReport, immediate-mode GUI (draws nothing; the host
-// chooses which buttons are pressed), WWW (no network: every request ends with an error), and empty engine namespaces.
+// Stand-in for Unity's engine: Screen, SystemInfo, Handheld, CrashReport, immediate-mode GUI (draws nothing but a list of
+// what was drawn; no button is pressed), WWW (no network: every request ends with an error), and empty engine namespaces.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -69,13 +69,11 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static GUISkin skin = new GUISkin();
-		// Host: captions of buttons to answer pressed (each once). Drawn: what OnGUI drew in the last frame.
-		public static readonly HashSet<string> PressedButtons = new HashSet<string>();
+		// What OnGUI drew in the last frame.
 		public static readonly List<string> Drawn = new List<string>();
-		static GUI() { Host.OnReset += () => { PressedButtons.Clear(); Drawn.Clear(); }; }
+		static GUI() { Host.OnReset += Drawn.Clear; }
 
 		internal static void Draw(string what) { Drawn.Add(what); }
-		internal static bool Press(string caption) { Draw("[" + caption + "]"); return caption != null && PressedButtons.Remove(caption); }
 	}
 
 	public sealed class GUILayoutOption { }
@@ -83,7 +81,7 @@ namespace UnityEngine
 	public static class GUILayout
 	{
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
-		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Press(text); }
+		public static bool Button(string text, params GUILayoutOption[] options) { GUI.Draw("[" + text + "]"); return false; }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
 	}
