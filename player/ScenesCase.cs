@@ -323,13 +323,17 @@ public static partial class Scenes
 			Button lb = Btn(run, "LightButton", light, "EnableLightForDuration", null, "Blue light", null, false);
 			On(lb, root.GetComponent<HogEventLog>(), "LightButtonTapped");
 			pick._lightButton[i] = lb.gameObject;
-			pick._lightOnIndicator[i] = Glow(Img(run, "LightOnIndicator", "UI/LightOn", false).gameObject);
+			// Beside the running controls, which the round's end hides before the light goes off; the light switch fades it.
+			Image on = Img(u, "LightOnIndicator", "UI/LightOn", false);
+			on.color = new Color(1, 1, 1, 0);
+			pick._lightOnIndicator[i] = Glow(on.gameObject);
+			pick._lightOnIndicator[i].ExecuteOnEnable = false;
 			pick._viewBlocker[i] = Img(u, "ViewBlocker", null, false).gameObject;
 			GameObject fail = pick._fail[i] = UI("FailScreen", u, false);
 			pick._results[i] = Txt(fail, "ResultText");
 			Btn(fail, "RestartHogButton", ss, "RestartScene", null, "Try again");
 			GameObject fin = pick._final[i] = UI("FinalStats", u, false);
-			Txt(fin, "FinalText", "All evidence found");
+			Txt(fin, "FinalText", "Round over");
 			pick._lightPickupPrompt[i] = Txt(u, "LightPickupPrompt", "You found a blue light! Tap it to reveal hidden traces.", null, false).gameObject;
 			// The layout's prompt (the one HogUIPicker gives the switch) shows on the pickup, until the light is first used.
 			lightPickup.OnClick.AddPersistentListener(pick._lightPickupPrompt[i], "SetActive", true);

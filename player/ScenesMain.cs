@@ -280,7 +280,7 @@ public static partial class Scenes
 		Audio(wife.gameObject, "Sounds/WifeFound");
 		Img(g, "LightSpot", "Map/LightSpot");
 		Text ins = Txt(g, "InstructionsText", "Drag the map until she stands in the light", null, false);
-		Text ins2 = Txt(g, "InstructionsText2", "She is somewhere in the city", null, false);
+		Text ins2 = Txt(g, "InstructionsText2", "She is somewhere in the city");
 		Button b = Btn(g, "MinigameButton", null, null, null, "Cancel", null);
 		On(b, g.AddComponent<FindWifeMinigame>(), "OnCancelPressed");
 		Set(g.GetComponent<FindWifeMinigame>(), "_backgroundMap", drag, "_wifeImage", wife, "_buttonText", Lbl(b),

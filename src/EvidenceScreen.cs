@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// GUIController's hidden-object screen: loads the case's hidden-object prefab (2D or AR), lists the
-/// items to find and, once all are found, goes on to the next conversation.
+/// items to find and, once all are found, ends the round and goes on to the next conversation.
 /// </summary>
 public class EvidenceScreen : MonoBehaviour
 {
@@ -114,6 +114,9 @@ public class EvidenceScreen : MonoBehaviour
 
 		Debug.Log("[EvidenceScreen] All items found, next conversation: " + _nextConversationId);
 		_allFound = true;
+		// The finding tap ends the round, so it does not also spend the last tap.
+		if (_searchingScreen.timerAndClickCounter != null)
+			_searchingScreen.timerAndClickCounter.Stop();
 		GameController.Instance.GoToConversation(_nextConversationId, _delayBeforeNextConversation);
 	}
 

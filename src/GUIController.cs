@@ -206,6 +206,7 @@ public class GUIController : MonoBehaviour {
             return;
 
         this.HideAll();
+        this.skipIntroButton.SetActive(GameController.Instance.IsOnIntro);
         SceneController.Instance.gameObject.SetActive(true);
         SceneController.Instance.Show();
         this.SetNotesAndProfileButtonsEnabled(true);

@@ -59,6 +59,7 @@ public class GameController : MonoBehaviour
 	public int TotalGameSteps { get; set; }
 
 	public bool IsARSupported { get { return _isARSupported; } }
+	public bool IsOnIntro { get { return _isOnIntro; } }
 	public bool contentGateIsOpen { get; private set; }
 
 	public Conversation CurConversation { get; private set; }

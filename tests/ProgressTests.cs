@@ -78,10 +78,12 @@ public class ProgressTests : MapTest
 		StartCase();
 		Do("tap NewspaperBoy", "click RideButton"); // without a booster the ride button opens the search
 		Assert.Equal(1, Var("minigamePlayCounter"));
+		Assert.True(Up("InstructionsText2")); // "She is somewhere in the city", until she is found
 		Transform wife = Host.Find("Wife").transform, map = Host.Find("MinigameMap").transform;
 		Host.Drag(map.gameObject, map.position - wife.position); // she comes into the light spot in the middle
 		Host.Step(3);
 		Assert.NotNull(Host.Find("CongratsText"));
+		Assert.False(Up("InstructionsText2"));
 		Assert.Equal("1", Text("BoosterAmountText"));
 		Assert.NotNull(Event("MINIGAME_PLAYED"));
 		Do("click MinigameButton", "wait 3");

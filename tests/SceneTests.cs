@@ -77,7 +77,7 @@ public class SceneTests : GameTest
 	}
 
 	[Fact]
-	public void ArRound_ScanPlaceCountLightSpotlightAndFinish()
+	public void ArRound_ScanPlaceCountLightSpotlightAndFinishWithTheLastTap()
 	{
 		MorgueHog(ar: true);
 		Assert.True(Up("ScanExplanation"));
@@ -115,7 +115,11 @@ public class SceneTests : GameTest
 		Do("click LightButton");
 		Assert.True(Up("Evidence3"));
 		Assert.True(Host.Find("ARCamera").GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().enabled);
-		Do("click Evidence3", "wait 5.5", "click Evidence2", "wait 1.5");
+		Do("click Evidence3", "wait 5.5");
+		Assert.Equal("Taps: 1/7", Text("TapCounterText"));
+		Do("click Evidence2", "wait 1.5"); // the last item found with the last tap ends the round as won
+		Assert.DoesNotContain(UnityEngine.Analytics.Analytics.SentEvents, e => e.name == "HOG_FAILED_MORGUE");
+		Assert.Equal("success", Play.Evidence(1));
 		Assert.Equal(ScreenID.DialogueScene, GUIController.Instance.CurrentScreenID);
 		Assert.Equal(QuestState.Success, QuestLog.GetQuestEntryState("case1todo", 3));
 	}

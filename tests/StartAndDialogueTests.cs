@@ -223,6 +223,7 @@ public class StartAndDialogueTests : StoryTest
 	public void SkipIntroJumpsToShortIntro()
 	{
 		NewCase();
+		Do("click NotesButton", "click NotebookCloseButton"); // back from the notebook, the intro keeps its button
 		Do("click SkipIntroButton");
 		Assert.Contains("Inspector Gray asked you to look into a death", Texts());
 		Assert.False(Up("SkipIntroButton"));
