@@ -297,9 +297,6 @@ public class GameController : MonoBehaviour
 		SceneController.Instance.SetupDialogueScene(CurConversationData.type, CurConversationData.imageName,
 			CurConversationData.soundName, CurConversationData.actorKey);
 		GUIController.Instance.ShowDialogueScene();
-
-		if (_isOnIntro)
-			GUIController.Instance.skipIntroButton.SetActive(true);
 	}
 
 	/// <summary>
