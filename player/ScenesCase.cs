@@ -193,8 +193,8 @@ public static partial class Scenes
 		drawer.InitialState = false;
 		AnimatorMediator relay = C<AnimatorMediator>(drawer.gameObject); // the drawer's clicks set its animator's triggers
 		relay.animator = C<Animator>(drawer.gameObject);
-		drawer.OnNegativeClick.AddPersistentListener(relay, "SetTrigger", "Open");
-		drawer.OnPositiveClick.AddPersistentListener(relay, "SetTrigger", "Close");
+		drawer.OnPositiveClick.AddPersistentListener(relay, "SetTrigger", "Open");
+		drawer.OnNegativeClick.AddPersistentListener(relay, "SetTrigger", "Close");
 		ss.UICanvas = cv;
 		ss.InfoText = Txt(root, "InfoText", "Find the hidden evidence", null, false);
 		ss.InteractableObjects = new[] { drawer };

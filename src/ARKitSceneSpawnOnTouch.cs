@@ -14,6 +14,7 @@ public class ARKitSceneSpawnOnTouch : MonoBehaviour
         public float ScanWaitMinTime = 5f;
         bool anchorAdded = false;
         bool trackingStateGood = false;
+        bool surfaceDetected = false;
 
         void Awake()
         {
@@ -45,10 +46,11 @@ public class ARKitSceneSpawnOnTouch : MonoBehaviour
                 UnityARSessionNativeInterface.ARFrameUpdatedEvent +=
                         ARFrameUpdate;
 
-                // Wait until we're done waiting or AR tracking is finally good.
+                // Wait until AR tracking is good, then for ScanWaitMinTime more.
                 while (time < ScanWaitMinTime || !trackingStateGood)
                 {
-                        time += Time.deltaTime;
+                        if (trackingStateGood)
+                                time += Time.deltaTime;
                         yield return null;
                 }
 
@@ -57,6 +59,12 @@ public class ARKitSceneSpawnOnTouch : MonoBehaviour
                         ARFrameUpdate;
 
                 OnSurfaceDetected();
+        }
+
+        void OnDestroy()
+        {
+                // A scan still waiting when the scene goes must not leave its handler on the static event.
+                UnityARSessionNativeInterface.ARFrameUpdatedEvent -= ARFrameUpdate;
         }
 
         void ARFrameUpdate(UnityARCamera camera)
@@ -87,11 +95,13 @@ public class ARKitSceneSpawnOnTouch : MonoBehaviour
 
         void OnSpawnedAllowed()
         {
-                hitControl.canSpawn = true;
+                // Placing is allowed once the surface-detection wait has shown the preview.
+                hitControl.canSpawn = surfaceDetected;
         }
 
         void OnSurfaceDetected()
         {
+                surfaceDetected = true;
                 if (transparentScene != null && hitControl != null)
                 {
                         transparentScene.transform.SetParent(hitControl.transform);

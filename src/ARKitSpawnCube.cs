@@ -41,8 +41,8 @@ public class ARKitSpawnCube : MonoBehaviour
 
                                 if (!canSpawn)
                                 {
-                                        // Before spawning is enabled, any hit enables it through
-                                        // the callback.
+                                        // Before spawning is enabled, any hit asks the callback,
+                                        // which enables it once the surface-detection wait is over.
                                         onSpawnedAllowed.Invoke();
                                 }
 

@@ -555,7 +555,7 @@ public class AnalyticsController : MonoBehaviour {
 					parameters.Add("daysPlayedSinceCaseStart", _analyticsData.daysPlayedSinceCaseStart);
 					break;
 				case 'L':					
-					double instalationDays = (DateTime.Now - new DateTime( _analyticsData.installDayTick )).TotalDays;
+					double instalationDays = (DateTime.Now.Date - new DateTime( _analyticsData.installDayTick ).Date).TotalDays + 1;
 					// Percentage of calendar days since install on which the game was played, e.g.
 					// 3 days played over 6 days gives 50.
 					parameters.Add ("daysPlayedRate", (int)(100 * (_analyticsData.daysPlayedFromInstall / instalationDays)));

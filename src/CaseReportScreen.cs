@@ -78,8 +78,7 @@ public class CaseReportScreen : MonoBehaviour
     {
         string prefix = GameController.Instance.CasePrefix;
 
-        // Title, images and old optional quest rows are reset only when a different case is shown
-        // than at the last load.
+        // Title and images are reset only when a different case is shown than at the last load.
         if (_curLoadedCaseId != GameController.Instance.CaseId)
         {
             // On first load remember the pattern for the screen title
@@ -131,27 +130,42 @@ public class CaseReportScreen : MonoBehaviour
                                GameController.Instance.CaseId);
             }
 
-            // Destroy optional quest description texts that were created from a previous load
-            if (_optQuestItemTextList != null)
-            {
-                foreach (Text optQuestItemText in _optQuestItemTextList)
-                {
-                    // The two template texts are kept, as they are reused as the first row; only
-                    // clones are destroyed.
-                    if (optQuestItemText != _optQuestItemTitleTemplateText &&
-                        optQuestItemText != _optQuestItemDescTemplateText)
-                    {
-                        Destroy(optQuestItemText.gameObject);
-                    }
-                }
-            }
-
-            // Templates are hidden until the quest loop shows the ones still in use.
-            _optQuestItemTitleTemplateText.gameObject.SetActive(false);
-            _optQuestItemDescTemplateText.gameObject.SetActive(false);
-
             _curLoadedCaseId = GameController.Instance.CaseId;
         }
+
+        // Destroy optional quest description texts that were created from a previous load, as the
+        // case or its listed entries may have changed since
+        if (_optQuestItemTextList != null)
+        {
+            foreach (Text optQuestItemText in _optQuestItemTextList)
+            {
+                // The two template texts are kept, as they are reused as the first row; only
+                // clones are destroyed.
+                if (optQuestItemText != _optQuestItemTitleTemplateText &&
+                    optQuestItemText != _optQuestItemDescTemplateText)
+                {
+                    Destroy(optQuestItemText.gameObject);
+                }
+            }
+            _optQuestItemTextList = null;
+        }
+
+        // The same for the main quest rows; the template is the first row
+        if (_mainQuestItemTextList != null)
+        {
+            foreach (Text mainQuestItemText in _mainQuestItemTextList)
+            {
+                if (mainQuestItemText != _mainQuestItemTemplateText)
+                {
+                    Destroy(mainQuestItemText.gameObject);
+                }
+            }
+            _mainQuestItemTextList = null;
+        }
+
+        // Templates are hidden until the quest loop shows the ones still in use.
+        _optQuestItemTitleTemplateText.gameObject.SetActive(false);
+        _optQuestItemDescTemplateText.gameObject.SetActive(false);
 
         _caseStepCounterText.text = string.Format("{0:n0}", GameController.Instance.TotalCaseSteps);
 
@@ -218,15 +232,14 @@ public class CaseReportScreen : MonoBehaviour
 
     /// <summary>
     /// Lists optional quest entries as title/description pairs and updates both optional counters
-    /// and bars. Rows are created on the first call and only recolored and shown later.
+    /// and bars. Rows are created while the list is null, which OnEnable makes it on each enable.
     /// </summary>
     private void FillOptionalQuestData()
     {
         int todosCount = 0;
         int totalOptQuestsDone = 0;
 
-        // The list is only null before the first call, so creation happens once per component
-        // lifetime.
+        // OnEnable drops the rows of the last enable, so the rows match the entries listed now.
         bool createAll = (_optQuestItemTextList == null);
 
         if (createAll)
@@ -327,8 +340,8 @@ public class CaseReportScreen : MonoBehaviour
     }
 
     /// <summary>
-    /// Lists main quest entries, showing only the finished ones. Rows are created on the first call
-    /// and only toggled later.
+    /// Lists main quest entries, showing only the finished ones. Rows are created while the list is
+    /// null, as for the optional ones.
     /// </summary>
     private void FillMainQuestData()
     {

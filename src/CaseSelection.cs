@@ -319,9 +319,16 @@ public class CaseSelection : MonoBehaviour
     /// </summary>
     private void Start()
     {
+        // The installed marker below needs this build's case.
+        if (string.IsNullOrEmpty(_thisBuildCase))
+        {
+            LoadConfiguration();
+        }
+
         // Always inactive
         _caseButtonTemplate.gameObject.SetActive(false);
 
+        int shownButtons = 0;
         for (int i = 0; i < NUM_OF_CASES; ++i)
         {
             string casePrefix = @"case" + caseDisplayOrder[i];
@@ -341,7 +348,7 @@ public class CaseSelection : MonoBehaviour
 
             Button caseButtonInstance = _caseButtonTemplate;
 
-            if (!buttonsSpawned)
+            if (!buttonsSpawned || shownButtons >= spawnedButtons.Count)
             {
                 // The inactive template is used as the first button; later buttons are clones of
                 // it.
@@ -360,11 +367,12 @@ public class CaseSelection : MonoBehaviour
             }
             else
             {
-                // Reused buttons are looked up by display position, while the list only holds
-                // buttons that were created, so skipped cases move later positions.
-                caseButtonInstance = spawnedButtons[i];
+                // Reused buttons are taken in the order of the shown cases, as the list only holds
+                // buttons that were created.
+                caseButtonInstance = spawnedButtons[shownButtons];
                 caseButtonInstance.gameObject.SetActive(true);
             }
+            shownButtons++;
                             
             // Set name of instantiated button gameobject
             caseButtonInstance.name = @"CaseButton_" + caseDisplayOrder[i];
@@ -404,6 +412,12 @@ public class CaseSelection : MonoBehaviour
             {
                 Debug.LogError("[CaseSelection] Not found button image for case " + caseDisplayOrder[i]);
             }
+        }
+
+        // Buttons left over from cases that are hidden now
+        for (int i = shownButtons; i < spawnedButtons.Count; ++i)
+        {
+            spawnedButtons[i].gameObject.SetActive(false);
         }
 
         this._curLanguageCode = StartScreen.Instance.CurrentLanguageCode;

@@ -30,8 +30,8 @@ public class ClickableObject : MonoBehaviour, IPointerClickHandler {
             if (IsFakeClue) { TutorialController.Instance.TriggerTutorial("FakeClueTapped"); }
 
             if (_state) {
-                OnPositiveClick.Invoke();
-            } else { OnNegativeClick.Invoke(); }
+                OnNegativeClick.Invoke();
+            } else { OnPositiveClick.Invoke(); }
             _state = !_state;
         }
     }

@@ -66,17 +66,17 @@ public class EvidenceSpotlight : MonoBehaviour
                 Vector3 propSize = bc.size;
                 Vector3 propScale = itemTransform.localScale;
 
-                float biggestProportion = -1f;
+                float biggestProportion = float.MaxValue;
 
                 // Try X growth
                 float thisProportion = maxTargetWidth / propSize.x;
-                // Picks the larger ratio, so the smaller of the X and Z sizes fills the target
-                // width.
-                biggestProportion = thisProportion > biggestProportion ? thisProportion : biggestProportion;
+                // Picks the smaller ratio, so the larger of the X and Z sizes fills the target
+                // width as the prop turns.
+                biggestProportion = thisProportion < biggestProportion ? thisProportion : biggestProportion;
 
                 // Try Z growth
                 thisProportion = maxTargetWidth / propSize.z;
-                biggestProportion = thisProportion > biggestProportion ? thisProportion : biggestProportion;
+                biggestProportion = thisProportion < biggestProportion ? thisProportion : biggestProportion;
 
                 // Multiply the scale with the desired proportion to adjust the prop so it fits the console
                 propScale *= biggestProportion;

@@ -158,7 +158,7 @@ public class FacebookManager : MonoBehaviour {
         {
             Debug.Log("[FacebookManager] ShareLink Cancelled or with Error: " + result.Error);
             _msgToShowAfterDelayTitle = ScriptLocalization.ShareErrorTitle;
-            _msgToShowAfterDelayText = ScriptLocalization.ShareErrorTitle;
+            _msgToShowAfterDelayText = ScriptLocalization.ShareErrorText;
             Invoke("ShowDelayedNativeMessage", 1.5f);
         }
         else

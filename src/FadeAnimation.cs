@@ -135,9 +135,12 @@ public class FadeAnimation : MonoBehaviour
             
             if(prefab.activeSelf)
             {
-                // This runs on every frame while fadeOutNow stays true, so FadeOutStart can be
-                // scheduled many times.
-                Invoke("FadeOutStart", 0);             
+                // This runs on every frame while fadeOutNow stays true, so the fade-out is
+                // scheduled only until one has started.
+                if(!fadeOut)
+                {
+                    Invoke("FadeOutStart", 0);
+                }
             }
             else if(!prefab.activeSelf)
             {
@@ -205,6 +208,7 @@ public class FadeAnimation : MonoBehaviour
             {
                 yield return new WaitForSeconds(waitDelay);
                 Invoke("FadeOutStart", 0);
+                yield break;
             }
             _curFadeStep++;
         }
@@ -297,8 +301,8 @@ public class FadeAnimation : MonoBehaviour
 
             if(fadeOutNow == true)
             {
-                // While fadeOutNow is set, each step waits 2 seconds.
-                yield return new WaitForSeconds(2);
+                // While fadeOutNow is set, each step waits half the usual delay.
+                yield return new WaitForSeconds(waitDelay / 2);
             }
 
             _curFadeStep++;
@@ -306,9 +310,9 @@ public class FadeAnimation : MonoBehaviour
 
         if(nOfFadeAnims >= 0)
         {
-            // With _curFadeAnim at 1 after the fade-in and nOfFadeAnims at 2, this returns early,
-            // so destruction and fadeComplete are skipped.
-            if(_curFadeAnim++ <= nOfFadeAnims)
+            // The post-increment compares the count from before this fade: with _curFadeAnim at 1
+            // after the fade-in and nOfFadeAnims at 2, the fade-out goes on to complete.
+            if(_curFadeAnim++ >= nOfFadeAnims)
             {
                 yield break;
             }

@@ -98,15 +98,15 @@ public class FloatingTransform : MonoBehaviour
         while (true)
         {
             // Dividing by 100 means an amplitude of 5 gives a swing of ±0.05 units; forward moves
-            // x and right moves z.
+            // z and right moves x.
             float forwardelta = Mathf.Sin(timer * ForwardSpeed) * ForwardAmplitude / 100;
             float upDelta = Mathf.Sin(timer * UpSpeed) * UpAmplitude / 100;
             float rightDelta = Mathf.Sin(timer * RightSpeed) * RightAmplitude / 100;
 
             cachedTransform.localPosition = new Vector3(
-                _initialPosition.x + forwardelta,
+                _initialPosition.x + rightDelta,
                 _initialPosition.y + upDelta,
-                _initialPosition.z + rightDelta);
+                _initialPosition.z + forwardelta);
 
             timer += Time.deltaTime;
             yield return new WaitForEndOfFrame();

@@ -162,7 +162,7 @@ public class GUIController : MonoBehaviour {
                 this.ShowCaseReport();
                 break;
             case ScreenID.CaseSelection:
-                this.ShowCaseReport();
+                this.ShowCaseSelection();
                 break;
             case ScreenID.Notebook:
                 this.ShowNotebook();

@@ -90,6 +90,8 @@ public class GlowingAnim : MonoBehaviour
 
 	public void Fade(bool fadeIn)
 	{
+		// The step counter stays at its end when the last fade did not chain into another.
+		_curFadeStep = 0;
 		StartCoroutine(fadeIn ? DoFadeIn() : DoFadeOut());
 	}
 

@@ -23,6 +23,7 @@ public class HideObjectOnClick : MonoBehaviour
         public void DisableGOs()
         {
                 for (int i = 0; i < objectsToHide.Length; i++)
-                        objectsToHide[i].gameObject.SetActive(false);
+                        if (objectsToHide[i] != null)
+                                objectsToHide[i].gameObject.SetActive(false);
         }
 }

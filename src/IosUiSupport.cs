@@ -53,6 +53,7 @@ public class IosUiSupport : MonoBehaviour
 		else
 		{
 			Destroy(this);
+			return;
 		}
 
 		IsDeviceTablet = CheckIfTablet();

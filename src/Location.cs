@@ -96,7 +96,8 @@ public class Location : MonoBehaviour {
 		
 		_wasEverRevealed = GameController.Instance.IsLocationRevealed(this.name);
 		
-		if (_wasEverRevealed == true) {
+		// A SetAsAvailable that ran before Start keeps its mode.
+		if (_wasEverRevealed == true && _mode == LocationMode.EMPTY) {
 			_mode = LocationMode.UNAVAILABLE;
 		}
 		

@@ -363,7 +363,7 @@ public class MapController : MonoBehaviour
 			revPath.transform.SetParent(groupRoot);
 			reversedPathsList.Add(revPath);
 
-			dest.AvailablePaths.AddLast(new AvailablePath(path, origin));
+			dest.AvailablePaths.AddLast(new AvailablePath(revPath, origin));
 		}
 
 		_pathsList.AddRange(reversedPathsList);

@@ -35,7 +35,6 @@ public class ObbHandler : MonoBehaviour
                 if(apiVersion == 23 || apiVersion == 24 || apiVersion == 25) {
                      if(UniAndroidPermission.IsPermitted(AndroidPermission.READ_EXTERNAL_STORAGE)) {
                         Debug.Log("[ObbHandler] Read data permission is already granted.");
-                        return;
                      } else {
                         UniAndroidPermission.RequestPremission(AndroidPermission.READ_EXTERNAL_STORAGE,()=>{
 				            Debug.Log("[ObbHandler] Granted Android permission: " + AndroidPermission.READ_EXTERNAL_STORAGE.ToString());

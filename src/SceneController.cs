@@ -106,6 +106,7 @@ public class SceneController : MonoBehaviour
         else    // there's no sound on the scene
         {
             _sceneSounds.clip = null;
+            _currentAudio = null;
         }
     }
 
@@ -301,7 +302,6 @@ public class SceneController : MonoBehaviour
             if (curNPCStatusValue == 0)
             {                
                 expressionImg.gameObject.SetActive(false);
-                return;
             }
             else
             {
@@ -429,9 +429,9 @@ public class SceneController : MonoBehaviour
 
     public void PauseSound()
     {
-       // Unlike HideAndFadeOutSound, this stops the clip once the fade ends. StartSceneSound plays
-       // it again.
-       _sceneSounds.DOFade(0, soundFadeDuration).OnComplete(() =>
+       // Unlike HideAndFadeOutSound, this stops the clip once the fade ends. StartSceneSound ends
+       // this fade first and plays it again.
+       fadeoutTween = _sceneSounds.DOFade(0, soundFadeDuration).OnComplete(() =>
         {
             _sceneSounds.Stop();
         });

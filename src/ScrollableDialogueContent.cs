@@ -226,6 +226,8 @@ public class ScrollableDialogueContent : MonoBehaviour
         if (isReady)
             AnimStart();
 
+        // A chain still pending is replaced, so the count is spent by one chain only.
+        CancelInvoke("AdjustScrollableContentHeight");
         Invoke("AdjustScrollableContentHeight", 0.1f );
     }
 

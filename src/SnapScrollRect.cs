@@ -46,7 +46,7 @@ public class SnapScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
             _queuedGoto();
 
 
-        updateDots(0);
+        updateDots(_index);
     }
 
     public void gotoItem(int index)
@@ -67,9 +67,8 @@ public class SnapScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         if (index >= dots.Length)
             index = dots.Length-1;
 
-        // Page index maps to a normalized position, so with 5 dots page 2 is 0.5; with one dot
-        // this divides by zero.
-        var v = dots.Length > 0 ? (float)index / (float)(dots.Length - 1) : 0;
+        // Page index maps to a normalized position, so with 5 dots page 2 is 0.5; one dot is at 0.
+        var v = dots.Length > 1 ? (float)index / (float)(dots.Length - 1) : 0;
 
         scrollRect = GetComponent<ScrollRect>();
         scrollRect.inertia = false;

@@ -362,7 +362,7 @@ public class StepCounterPanel : MonoBehaviour
 		while (_stepCounterValue > 0) {
 			SetCounterValue (_stepCounterValue - 5);
 			if (encounterStep >= 0 && _stepCounterInitialValue - _stepCounterValue >= encounterStep) {
-				SetCounterValue (startCounterValue - encounterStep);
+				SetCounterValue (_stepCounterInitialValue - encounterStep);
 				break;
 			}
 			yield return new WaitForSeconds (0.001f);
@@ -397,7 +397,7 @@ public class StepCounterPanel : MonoBehaviour
 	public void ResetBooster ()
 	{
 		EpicPrefs.DeleteString (BOOSTER_SAVE_DATA_NAME, true);
-		_s_boosterInfo = new BoosterInfo ();
+		_s_boosterInfo = new BoosterInfo (true);
 		SaveBoosterStatus ();
 	}
 
@@ -900,8 +900,8 @@ public class StepCounterPanel : MonoBehaviour
                         }
                         else
                         {
-                                return _s_boosterInfo.boosterTotalRides < 80000 ? -1
-                                                                                : _s_boosterInfo.boosterTotalRides < 160000 ? -2
+                                return _s_boosterInfo.boosterTotalSecs < 80000 ? -1
+                                                                                : _s_boosterInfo.boosterTotalSecs < 160000 ? -2
                                                                                 : -3;
                         }
                 }

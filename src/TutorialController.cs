@@ -62,7 +62,7 @@ public class TutorialController : MonoBehaviour
 			{
 				if (trigger2[i].ToString() == tggr)
 				{
-					TriggerAndSave(i.ToString(), tutorial2[i]);
+					TriggerAndSave((i + localIndex).ToString(), tutorial2[i]);
 				}
 			}
 

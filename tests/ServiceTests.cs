@@ -177,9 +177,9 @@ public class ServiceTests : GameTest
 		Assert.True(Host.QuitRequested);
 	}
 
-	// Android 6-7 ask for storage first: granted skips the check, denied goes on to it.
+	// Android 6-7 ask for storage first; granted or denied, the check follows.
 	[Theory]
-	[InlineData(true, false)]
+	[InlineData(true, true)]
 	[InlineData(false, true)]
 	public void Obb_StoragePermissionOnAndroid6(bool granted, bool checkedObb)
 	{

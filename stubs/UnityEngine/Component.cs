@@ -45,6 +45,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1); }
 		public void CancelInvoke() { Host.CancelInvokes(this, null); }
+		public void CancelInvoke(string methodName) { Host.CancelInvokes(this, methodName); }
 	}
 
 	public class YieldInstruction { }
