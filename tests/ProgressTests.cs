@@ -53,8 +53,10 @@ public class ProgressTests : MapTest
 	{
 		StartCase();
 		MeetNewspaperBoy();
-		Do("tap Police", "click BuyBoosterButton", "click booster1_3rides", "click UseBoosterButton", "click WalkButton", "wait 2");
+		Do("tap Police", "click WalkButton", "walk 20", "click BuyBoosterButton", "click booster1_3rides", "click UseBoosterButton", "wait 2");
 		Assert.Equal("Encounter", Text("MessageText"));
+		// Stopped at the encounter's step 56 of 140, though 20 of them were walked before the ride.
+		Assert.Equal("84", UnityEngine.Object.FindObjectsOfType<Text>(true).First(t => t.name == "StepCounterText").text);
 		Assert.Equal("2", Text("BoosterAmountText"));
 		Assert.Equal(31, Event("OnBoosterEvent").parameters["encounterConvId"]);
 	}

@@ -83,13 +83,16 @@ public class SceneTests : GameTest
 		Assert.True(Up("ScanExplanation"));
 		Assert.True(Up("RegularUI"));
 		Assert.False(Up("iPadUI"));
-		Do("wait 6");
+		Do("wait 1", "tap screen"); // a surface is hit, but the scan is not over
+		Assert.False(Up("ARScene"));
+		Do("wait 5");
 		Assert.True(Up("TapToPlace"));
+		Assert.True(Host.Find("InfoText").GetComponent<FadeAnimation>().fadeComplete); // the hint faded in, stayed 3 s and out
 		Assert.Equal(0.4f, Host.Find("TransparentScene").GetComponentInChildren<MeshRenderer>().material.GetColor("_Color").a); // the preview is see-through
 
 		Do("tap screen");
 		Assert.True(Up("ARScene"));
-		Assert.False(Up("TransparentScene"));
+		Assert.False(Up("TransparentScene") || Up("TapToPlace"));
 		Do("click ScaleUpButton");
 		Assert.Equal(1.1f, Host.Find("ARScene").transform.localScale.x, 3);
 
@@ -179,6 +182,13 @@ public class SceneTests : GameTest
 		Assert.False(Up("CaseReportScreen"));
 		Do("click SecretButton");
 		Assert.True(Up("CaseReportScreen"));
+		// Opened again once a task more is listed: the rows are made anew.
+		Do("click CaseReportBackButton", "click ContinueButton", "wait 3");
+		Play.Enter("NewspaperBoy", 100);
+		Do("click Here's a penny for your trouble.", "click Continue", "wait 1", "click ProfileButton");
+		for (int i = 0; i < 5; i++) Do("click SecretButton");
+		Assert.False(Logged("ArgumentOutOfRangeException"));
+		Assert.Equal("Ask the newspaper boy on Fleet Street what he saw.", Text("MainQuest"));
 	}
 
 	// The helpers the scenes use: the loading icon turns, clouds drift with the wind inside the map, a new place's amber

@@ -192,6 +192,29 @@ public class StartAndDialogueTests : StoryTest
 		Do("wait 1");
 		Assert.True(sc.backExpression.gameObject.activeSelf);
 		Assert.Equal(y, Host.Find("RegularSkin").transform.position.y); // the skin scrolls into place and stays there
+		DialogueLua.SetVariable("Gray_Favour", 0);
+		sc.UpdateNPCStatusForActor("Gray");
+		Assert.False(sc.backExpression.gameObject.activeSelf);
+		DialogueLua.SetVariable("Gray_Favour", 1);
+		sc.UpdateNPCStatusForActor("Gray"); // the same face again after a neutral one
+		Assert.True(sc.backExpression.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void SceneSoundAfterASilentSceneAndAfterAPause()
+	{
+		NewCase();
+		SceneController sc = SceneController.Instance;
+		AudioSource sound = sc.GetComponent<AudioSource>();
+		sc.SetupSceneSound(null); // a scene without sound, then one with the sound from before
+		sc.SetupSceneSound("intro");
+		Do("wait 1");
+		Assert.Equal("intro", sound.clip.name);
+		sc.PauseSound(); // the start screen, and back within the pause's fade
+		Do("wait 0.5");
+		sc.Show();
+		Do("wait 3");
+		Assert.True(sc.IsSceneSoundPlaying);
 	}
 
 	[Fact]
