@@ -135,12 +135,9 @@ public class FadeAnimation : MonoBehaviour
             
             if(prefab.activeSelf)
             {
-                // This runs on every frame while fadeOutNow stays true, so the fade-out is
-                // scheduled only until one has started.
-                if(!fadeOut)
-                {
-                    Invoke("FadeOutStart", 0);
-                }
+                // This runs on every frame while fadeOutNow stays true; FadeOutStart starts one
+                // fade-out only.
+                Invoke("FadeOutStart", 0);             
             }
             else if(!prefab.activeSelf)
             {
@@ -259,7 +256,11 @@ public class FadeAnimation : MonoBehaviour
     {
         if (prefab.activeSelf)
         {
-            StartCoroutine(FadeOut());
+            // A fade-out that has started is not started again.
+            if (!fadeOut)
+            {
+                StartCoroutine(FadeOut());
+            }
         }
         else if (!prefab.activeSelf)
         {
