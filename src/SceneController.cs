@@ -430,7 +430,11 @@ public class SceneController : MonoBehaviour
     public void PauseSound()
     {
        // Unlike HideAndFadeOutSound, this stops the clip once the fade ends. StartSceneSound ends
-       // this fade first and plays it again.
+       // this fade first and plays it again; an earlier fade-out gives way to this one.
+       if (fadeoutTween != null)
+       {
+           fadeoutTween.Kill();
+       }
        fadeoutTween = _sceneSounds.DOFade(0, soundFadeDuration).OnComplete(() =>
         {
             _sceneSounds.Stop();
