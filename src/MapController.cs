@@ -127,7 +127,7 @@ public class MapController : MonoBehaviour
 			{
 				Debug.Log("[MapController] Forcing the path to be finished after encounter");
 
-				GUIController.Instance.SCounterPanel.CurPanelCode = 2;
+				GUIController.Instance.SCounterPanel.CurPanelCode = BY_TIMEOUT;
 				_pedometer.SetCounterValue(_destinationStep);
 				StartWalk();
 			}
@@ -251,7 +251,7 @@ public class MapController : MonoBehaviour
 		// A saved time tick matters only when there is a destination; panel code 2 means a waiting
 		// travel.
 		_lastTimeProcessingTick = _destinationLocation != null ? mapData.lastTimeProcessingTick : -1;
-		GUIController.Instance.SCounterPanel.CurPanelCode = _lastTimeProcessingTick > 0 ? 2 : 1;
+		GUIController.Instance.SCounterPanel.CurPanelCode = _lastTimeProcessingTick > 0 ? BY_TIMEOUT : BY_WALK;
 
 		SetPlayerLocation(_currentLocation);
 	}
@@ -663,8 +663,8 @@ public class MapController : MonoBehaviour
 	{
 		if (_moving)
 		{
-			string stepsText = (GUIController.Instance.SCounterPanel.CurPanelCode == 1 ? ScriptLocalization.DetectingStepsMsg : 
-				GUIController.Instance.SCounterPanel.CurPanelCode == 2 ? ScriptLocalization.waitWhileToDestMsg :
+			string stepsText = (GUIController.Instance.SCounterPanel.CurPanelCode == BY_WALK ? ScriptLocalization.DetectingStepsMsg : 
+				GUIController.Instance.SCounterPanel.CurPanelCode == BY_TIMEOUT ? ScriptLocalization.waitWhileToDestMsg :
 				GUIController.Instance.SCounterPanel.HasAnyBooster ? ScriptLocalization.tapBoosterToStartMsg : string.Empty);
 
 			GUIController.Instance.SCounterPanel.SetMessageAndButton(_destinationLocation.GetDestinationTitle(), ScriptLocalization.CancelWord,
@@ -852,7 +852,7 @@ public class MapController : MonoBehaviour
 
 	public void FinishPathAfterMinigameVictory()
     {
-		GUIController.Instance.SCounterPanel.CurPanelCode = 2;
+		GUIController.Instance.SCounterPanel.CurPanelCode = BY_TIMEOUT;
 		_pedometer.SetCounterValue(_destinationStep);
 
 		StartWalk();
@@ -872,7 +872,7 @@ public class MapController : MonoBehaviour
 		if (GUIController.Instance.SCounterPanel.UseRideBooster(turnOffEncounterStep, _onBoosterAnim, false))
 		{
 			if (_activeEncounter != null)
-				_encounterStep = GUIController.Instance.SCounterPanel.CurPanelCode >= 2 ? _destinationStep-1 : _originalEncounterStep;
+				_encounterStep = GUIController.Instance.SCounterPanel.CurPanelCode >= BY_TIMEOUT ? _destinationStep-1 : _originalEncounterStep;
 
 			if (_activeEncounter != null && _activeEncounter.notOnBooster)
 			{
@@ -902,8 +902,8 @@ public class MapController : MonoBehaviour
 
 		// Panel code 2 or higher without a path time limit unlocks by elapsed time; only code 2
 		// counts as waiting for analytics.
-		_timeBasedWalk = _timeLimit < 0 && GUIController.Instance.SCounterPanel.CurPanelCode >= 2;
-		_waitingTravel = _timeLimit < 0 && GUIController.Instance.SCounterPanel.CurPanelCode == 2;
+		_timeBasedWalk = _timeLimit < 0 && GUIController.Instance.SCounterPanel.CurPanelCode >= BY_TIMEOUT;
+		_waitingTravel = _timeLimit < 0 && GUIController.Instance.SCounterPanel.CurPanelCode == BY_TIMEOUT;
 		if (_activeEncounter != null)
 			_encounterStep = _timeBasedWalk ? _destinationStep-1 : _originalEncounterStep;
 
@@ -937,7 +937,7 @@ public class MapController : MonoBehaviour
 		{
 			// A tick of 1 is a marker value, not a real time: UpdateStepCounterPanelCounter and
 			// GetMapData both skip elapsed-time processing for it.
-			_lastTimeProcessingTick = GUIController.Instance.SCounterPanel.CurPanelCode == 2 ? System.DateTime.Now.Ticks : 1;
+			_lastTimeProcessingTick = GUIController.Instance.SCounterPanel.CurPanelCode == BY_TIMEOUT ? System.DateTime.Now.Ticks : 1;
 			// For example, 300 steps at 2 steps per second gives 150 seconds. One second is
 			// 10,000,000 ticks, so the notification fires 1,500,000,000 ticks after the start
 			// tick.
@@ -1098,7 +1098,7 @@ public class MapController : MonoBehaviour
 			_moving = false;
 		}
 
-		GUIController.Instance.SCounterPanel.ShowPanel(0);
+		GUIController.Instance.SCounterPanel.ShowPanel(BY_TAP);
 		// Saved so the paused progress survives the app being closed.
 		GameController.Instance.Save();
 
@@ -1118,11 +1118,11 @@ public class MapController : MonoBehaviour
 
 			switch (panel.CurPanelCode)
             {
-				case 2:
+				case BY_TIMEOUT:
 					dialogContent.title = ScriptLocalization.CancelWaitTitle;
 					dialogContent.message = ScriptLocalization.CancelWaitText;
 					break;
-				case 3:
+				case BY_ENCOUNTER:
 					dialogContent.title = ScriptLocalization.CancelBoosterTitle;
 					dialogContent.message = ScriptLocalization.CancelBoosterText;
 					break;
@@ -1199,7 +1199,7 @@ public class MapController : MonoBehaviour
 			StopWalk();
 		}
 
-		GUIController.Instance.SCounterPanel.ShowPanel(0);
+		GUIController.Instance.SCounterPanel.ShowPanel(BY_TAP);
 		GameController.Instance.Save();
 
 		Debug.Log(string.Format("[MapController] Canceled walk data: moving - {0}   failedEncPath - {1}", _moving, failedEncPath));
@@ -1385,7 +1385,7 @@ public class MapController : MonoBehaviour
 		}
 
 		StopWalk();
-		GUIController.Instance.SCounterPanel.ShowPanel(0);
+		GUIController.Instance.SCounterPanel.ShowPanel(BY_TAP);
 
 		AnalyticsController.Instance.CustomEvent(AnalyticsEvent.PathTimeout,
 			new System.Collections.Generic.Dictionary<string, object>
