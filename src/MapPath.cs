@@ -153,7 +153,7 @@ public class MapPath : MonoBehaviour
 			// Null unless a MapPathGroup has run Awake.
 			GameObject segmentPrefab = MapPathGroup.PathSegmentPrefab;
 
-			GameObject go = ( GameObject )Instantiate( segmentPrefab );
+			GameObject go = Instantiate( segmentPrefab );
 			go.transform.SetParent( transform );
 
 			LineRenderer lr = go.GetComponent<LineRenderer>();
