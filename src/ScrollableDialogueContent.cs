@@ -312,7 +312,7 @@ public class ScrollableDialogueContent : MonoBehaviour
 
         while( curStep < totalSteps )
         {
-            float animPos = curStep / (float)totalSteps;
+            float animPos = curStep / totalSteps;
 
             // -
             float posY = animPos * _responseDecoyTargetY + (1.0f - animPos) * _responseDecoyInitialY;
@@ -372,7 +372,7 @@ public class ScrollableDialogueContent : MonoBehaviour
 
         while (curStep < totalSteps)
         {
-            float animPos = curStep / (float)totalSteps;
+            float animPos = curStep / totalSteps;
             _textCover.color = new Color(0.95f, 1, 1, 1 - animPos);
             yield return new WaitForSeconds(0.05f);
 
