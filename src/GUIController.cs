@@ -445,11 +445,11 @@ public class GUIController : MonoBehaviour {
 
     public void ChangeNotifWidth (bool expand) {
         RectTransform inGameNotifRect = _inGameNotifPanel.GetComponent<RectTransform>();
-        float stepCounterPanelWidth = inGameNotifRect.parent.GetComponent<RectTransform>().rect.width;
+        float parentWidth = inGameNotifRect.parent.GetComponent<RectTransform>().rect.width;
         Vector2 wantedWidth = inGameNotifRect.sizeDelta;
         // A sizeDelta.x of 0 fills the parent; a negative value narrows it. With a parent width of
         // 1000 and a relative width of 0.8 this gives -(1000 - 800) = -200.
-        wantedWidth.x = expand ? 0f : -(stepCounterPanelWidth - (stepCounterPanelWidth * _smallNotifWidthRelative));
+        wantedWidth.x = expand ? 0f : -(parentWidth - (parentWidth * _smallNotifWidthRelative));
         inGameNotifRect.DOSizeDelta(wantedWidth, 0.1f);
     }
 
