@@ -233,16 +233,16 @@ public class CaseSelection : MonoBehaviour
 
             // Load start button
 
-            string selectedCaseBuyButtonImage = ScriptLocalization.IMG_StartCaseButton;
-            selectedCaseBuyButtonImage = selectedCaseBuyButtonImage.Remove(selectedCaseBuyButtonImage.IndexOf("["));
-            Sprite startButtonSprite = Resources.Load<Sprite>(selectedCaseBuyButtonImage);
+            string selectedCaseStartButtonImage = ScriptLocalization.IMG_StartCaseButton;
+            selectedCaseStartButtonImage = selectedCaseStartButtonImage.Remove(selectedCaseStartButtonImage.IndexOf("["));
+            Sprite startButtonSprite = Resources.Load<Sprite>(selectedCaseStartButtonImage);
             if (startButtonSprite != null)
             {
                 _caseSelectedBuyStartButton.GetComponent<Image>().sprite = startButtonSprite;
             }
             else
             {
-                Debug.LogError("Couldn't load start case button at: " + selectedCaseBuyButtonImage);
+                Debug.LogError("Couldn't load start case button at: " + selectedCaseStartButtonImage);
             }
 
             _caseSelectedPriceText.text = string.Empty;
