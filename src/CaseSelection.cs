@@ -41,7 +41,7 @@ public class CaseSelection : MonoBehaviour
     /// <summary>
     /// Button order on screen, by case number; it must hold NUM_OF_CASES entries.
     /// </summary>
-    private int[] caseDisplayOrder = new int[4] { 2, 1, 3, 4 };
+    private int[] caseDisplayOrder = new int[NUM_OF_CASES] { 2, 1, 3, 4 };
 
     public static string Analytics_screenBeforeCaseSelection;
     public static long   Analytics_CaseSelectedDateTimeTicks;
