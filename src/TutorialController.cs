@@ -33,7 +33,7 @@ public class TutorialController : MonoBehaviour
 
     string caseNumber;
 
-    private int localIndex = 25;
+    private int case2IndexOffset = 25;
 
     /// <summary>
     /// trigger[i] pairs with tutorial[i] (and trigger2 with tutorial2), so each pair of arrays must
@@ -62,7 +62,7 @@ public class TutorialController : MonoBehaviour
 			{
 				if (trigger2[i].ToString() == tggr)
 				{
-					TriggerAndSave((i + localIndex).ToString(), tutorial2[i]);
+					TriggerAndSave((i + case2IndexOffset).ToString(), tutorial2[i]);
 				}
 			}
 
