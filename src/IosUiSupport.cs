@@ -67,16 +67,16 @@ public class IosUiSupport : MonoBehaviour
 			else
 					Screen.orientation = ScreenOrientation.LandscapeLeft;
 
-			var guiPath = Resources.Load<GameObject>(android_tablet_gui);
-			gui = Instantiate(guiPath, root.transform);
+			var guiPrefab = Resources.Load<GameObject>(android_tablet_gui);
+			gui = Instantiate(guiPrefab, root.transform);
 		}
 		else
 		{
 			// Landscape not supported
 			Screen.orientation = ScreenOrientation.Portrait;
 
-			var guiPath = Resources.Load<GameObject>(android_phone_gui);
-			gui = Instantiate(guiPath, root.transform);
+			var guiPrefab = Resources.Load<GameObject>(android_phone_gui);
+			gui = Instantiate(guiPrefab, root.transform);
 		}
 
 		if (isStartScreen)
