@@ -140,7 +140,7 @@ public class ScrollableDialogueContent : MonoBehaviour
     private void FinishContentUpdate()
     {
         // -- If we are at a conversation that is using regular dialogue skin and since we are
-        // overriding the logic for UnityUIDialogueUI => UnityUIRespondeButton.cs
+        // overriding the logic for UnityUIDialogueUI => UnityUIResponseButton.cs
         // we'll do a copy of the removed code from there to run here...
         RectTransform rectTransform = _curResponseButtonGameObject.gameObject.GetComponent<RectTransform>();
         RectTransform childrectTransform= _curResponseButtonGameObject.transform.Find("Label").GetComponent<RectTransform>();
